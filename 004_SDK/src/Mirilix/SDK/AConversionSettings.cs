@@ -88,11 +88,11 @@ namespace Mirilix.SDK
 					// Prepare SupportedColorDepth STL for every single filetype
 					for(int colordepth = 4; colordepth >= 0; colordepth -- )
 					{
-						if( converter.IsColorDepthAvail(ftype, (pbColorDepthEnu) colordepth ))
+						if( converter.IsColorDepthAvail(ftype, (Mirilix.Brewery.pbColorDepthEnu) colordepth ))
 						{
 							SupporedColorDepth stlElement = new SupporedColorDepth();
 							stlElement.ID = colordepth;
-							stlElement.Description = (string) converter.ColorDepthNameMap[(pbColorDepthEnu) colordepth];
+							stlElement.Description = (string) converter.ColorDepthNameMap[(Mirilix.Brewery.pbColorDepthEnu) colordepth];
 							item.ColorDepths.Add(stlElement);
 						}
 					}

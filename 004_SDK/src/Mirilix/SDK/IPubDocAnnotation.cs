@@ -2,6 +2,10 @@ using System.Runtime.InteropServices;
 
 namespace Mirilix.SDK
 {
+    /// <summary>
+    /// COM-visible drawing surface for one annotation; the GUID fixes its identity, so changing it
+    /// breaks existing COM clients.
+    /// </summary>
     [GuidAttribute("F3223FD1-669E-4017-9342-522105C3F491")]
     public interface IPubDocAnnotation
     {
@@ -9,6 +13,10 @@ namespace Mirilix.SDK
 
         void SetAPBox(double x, double y, double width, double height);
 
+        /// <summary>
+        /// Six values form an affine matrix [a b c d e f]; identity is 1,0,0,1,0,0, and e,f are the
+        /// translation.
+        /// </summary>
         void SetAPMatrix(double a, double b, double c, double d, double e, double f);
 
         void SetCM(double a, double b, double c, double d, double e, double f);
@@ -39,8 +47,16 @@ namespace Mirilix.SDK
 
         void DrawCurveTo(double x1, double y1, double x2, double y2, double x3, double y3);
 
+        /// <summary>
+        /// Shortened curve: only the second control point and end point are passed, the first
+        /// control point being implied.
+        /// </summary>
         void DrawCurveToB(double x1, double y1, double x3, double y3);
 
+        /// <summary>
+        /// Shortened curve: only the first control point and end point are passed, the second
+        /// control point being implied.
+        /// </summary>
         void DrawCurveToE(double x2, double y2, double x3, double y3);
 
         void DrawClosePath();
@@ -55,6 +71,10 @@ namespace Mirilix.SDK
 
         // Text methods
 
+        /// <summary>
+        /// Text calls belong between TextBegin or TextBeginEx and TextEnd; every begin needs a
+        /// matching TextEnd.
+        /// </summary>
         void TextBegin(double x, double y, string fontName, double fontSize);
 
         void TextBeginEx(double x, double y, string fontName, double fontSize, double charSpace, double wordSpace, double horiScale, double leading, int render, double rise);
@@ -69,6 +89,9 @@ namespace Mirilix.SDK
 
         void TextWrite(string text);
 
+        /// <summary>
+        /// Overload of TextWrite; COM clients binding by name may not see both overloads.
+        /// </summary>
         void TextWrite(string text, double leading);
 
         void TextWriteEx(string text, double charSpace, double wordSpace, double horiScale, double rise);

@@ -28,7 +28,7 @@ namespace Mirilix.SDK
 			// From Registry
 			try 
 			{
-				RegistryKey key = Registry.CurrentUser.OpenSubKey(StringDecoder.Decode("")+pMediaName);
+				RegistryKey key = Registry.CurrentUser.OpenSubKey(REG_KEY_MEDIA + @"\"+pMediaName);
 				if (key != null)
 				{
 					string wName = (string)key.GetValue(StringDecoder.Decode("\u001659;6\u0014;7?"));
@@ -136,7 +136,7 @@ namespace Mirilix.SDK
 			// Save To Registry
 			try 
 			{
-				RegistryKey key = Registry.CurrentUser.CreateSubKey(StringDecoder.Decode("")+this._MediaName);
+				RegistryKey key = Registry.CurrentUser.CreateSubKey(REG_KEY_MEDIA + @"\"+this._MediaName);
 				if (key!=null)
 				{
 					key.SetValue(StringDecoder.Decode("\u001659;6\u0014;7?"), this._LocalName);
