@@ -229,8 +229,8 @@ namespace Mirilix.Brewery
 		/// Converts the document to pFileName. The output type, colour depth, Open in viewer and
 		/// Delete PostScript come from HKCU BrewReg + pAppName (DefaultFileType, ColorDepth,
 		/// OpenInViewer, DeleteTargetPs; missing ones: .pdf, 24 bit, on, on). The file gets the
-		/// type's extension; image types of one page a file number them name-1, name-2, ...
-		/// The job PostScript is written beside it (name.ps). pRegCode is not used.
+		/// type's extension; PNG, JPEG and BMP hold one page a file, so several pages are written
+		/// as name-1, name-2, ... The job PostScript is written beside it (name.ps). pRegCode is not used.
 		/// </summary>
 		public pbSaveAsResultEnu SaveAs(IWin32Window pOwner, string pFileName, string pAppName, int pRegCode)
 		{
