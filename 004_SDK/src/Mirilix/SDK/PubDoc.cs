@@ -254,8 +254,8 @@ namespace Mirilix.SDK
 			{
 				WinWrapper wndw = new WinWrapper(new IntPtr(pHWnd));
 				PushbuttonPub.log.Begin(StringDecoder.Decode(""));
-				string sDir = System.IO.Path.GetDirectoryName(pFileName);
-				if (!System.IO.Directory.Exists(sDir))
+				string sDir = pFileName == null || pFileName.Trim().Length == 0 ? "" : System.IO.Path.GetDirectoryName(pFileName);
+				if (sDir.Length > 0 && !System.IO.Directory.Exists(sDir))
 				{
 					System.IO.Directory.CreateDirectory(sDir);
 				}

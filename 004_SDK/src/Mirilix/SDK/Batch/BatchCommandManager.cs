@@ -147,8 +147,8 @@ namespace Mirilix.SDK.Batch
 
         #region Processing
         /// <summary>
-        /// Runs the idle commands of the queue in order. The licence check comes first, as in
-        /// ConvertToPDF; when it refuses, every command is cancelled.
+        /// Runs the idle commands of the queue in order. Each save goes through the licence check,
+        /// as ConvertToPDF does before it publishes; a refused save writes nothing.
         /// </summary>
         public void ProcessCommands(int Hwnd, bool pShowProcess, int pRegCode)
         {
@@ -162,13 +162,6 @@ namespace Mirilix.SDK.Batch
                 m_bCancel = false;
                 m_oSaves.Clear();
                 ArrayList queue = Idle();
-
-                if (!PushbuttonPub.ShowRegister(Hwnd, pRegCode))
-                {
-                    foreach (BatchCommand cmd in queue)
-                        cmd.CommandState = BatchCommandState.CMD_CANCEL;
-                    return;
-                }
 
                 // a caller that set the batch mode (BluePrintOptionsDialog.ExecBatch) keeps it
                 own = Plugin.PluginMode != epbPluginMode.BATCH;
@@ -348,12 +341,15 @@ namespace Mirilix.SDK.Batch
                 return false;
             BatchCommand save = (BatchCommand)m_oSaves.Pop();
             PubDoc pubDoc = (PubDoc)save.Param;
+            if (!PushbuttonPub.ShowRegister(Hwnd, pRegCode))
+                return false;
 
             pubDoc.SetDocInfo(Path.GetFileNameWithoutExtension(save.FileName), Environment.UserName, DateTime.Now, DateTime.Now);
             pubDoc.AddCustomInfo("Creator", PushbuttonPub.APP_NAME + " " + Plugin.Version());
             Plugin.OnSaveAsNotifyStub(pubDoc);
             pbSaveAsResultEnu result = pubDoc.SaveAs(Hwnd, pRegCode, save.FileName, Plugin.GlobalConversionSettings.AppName);
-            if (result < pbSaveAsResultEnu.SaveAsSuccessful)
+            // the file is written when only the viewer is missing
+            if (result < pbSaveAsResultEnu.SaveAsSuccessful && result != pbSaveAsResultEnu.ViewerNotInstalled)
             {
                 PushbuttonPub.log.Err(null, result.ToString() + ", " + pubDoc.ConverterErrorDescription, null);
                 return false;
@@ -368,7 +364,7 @@ namespace Mirilix.SDK.Batch
         /// Makes pSheetName the current sheet, initializes the document's page setup with the type
         /// pType names (a pbPageSetupTypeEnu name or number; empty keeps the type) and sets the
         /// "key=value" pCustomSettings. pType and pCustomSettings come back holding the previous
-        /// values. pDisplay redraws the document. Returns an AddToPubDocResultEnu value.
+        /// values. pDisplay tells the user when the switch failed. Returns an AddToPubDocResultEnu value.
         /// </summary>
         public int PageSetupSwitch(ANativeDoc adoc, string pSheetName, ref string pType, ref string[] pCustomSettings, bool pDisplay)
         {
@@ -399,9 +395,6 @@ namespace Mirilix.SDK.Batch
                 }
                 pType = m_eSwitchType.ToString();
                 pCustomSettings = old;
-
-                if (pDisplay)
-                    adoc.Refresh();
                 result = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
             }
             catch (Exception e)
@@ -410,6 +403,8 @@ namespace Mirilix.SDK.Batch
             }
             finally
             {
+                if (pDisplay && result != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
+                    PushbuttonPub.MsgBox(Plugin.Hwnd, "MSG_ERR_PAGE_SETUP_SWITCH", pType);
                 PushbuttonPub.log.End(result.ToString());
             }
             return (int)result;
