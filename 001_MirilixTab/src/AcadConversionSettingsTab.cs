@@ -463,6 +463,7 @@ namespace Mirilix.Tab
 			this.checkBoxTransferBlockAttributeData.Size = new System.Drawing.Size(296, 20);
 			this.checkBoxTransferBlockAttributeData.TabIndex = 4;
 			this.checkBoxTransferBlockAttributeData.Text = "Block Attribute Data";
+			this.checkBoxTransferBlockAttributeData.CheckedChanged += new System.EventHandler(this.checkBoxTransferBlockAttributeData_CheckedChanged);
 			// 
 			// checkBoxDrawingEntities
 			// 

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Mirilix.SDK.Units;
+using static Mirilix.SDK.Units;
 using Mirilix.SDK;
 using Mirilix.Utilities;
 
@@ -138,7 +138,7 @@ namespace Mirilix.Tab
 			// selection unchanged.
 			if ((posX1 != posX2) && (posY1 != posY2)) {
 				radioButtonWindow.Enabled = true;
-				radioButtonWindow.Select();
+				radioButtonWindow.Checked = true;
 			}
 		}
 
@@ -319,10 +319,10 @@ namespace Mirilix.Tab
 
 			// Media in any other unit leave the units combo unchanged.
 			switch (m.Units) {
-				case MediaUnits.mm:
+				case MediaUnits.Millimeters:
 					comboBoxUnits.Text = "Millimeters";
 					break;
-				case MediaUnits.inch: 
+				case MediaUnits.Inches: 
 					comboBoxUnits.Text = "Inches";
 					break;
 			}
@@ -358,6 +358,76 @@ namespace Mirilix.Tab
 			comboBoxPageSetupSelect.SelectedIndex = pageSetup.GetInt("UsePageSetup");
 			m_updating = false;
 			HandleSettings();
+		}
+
+		/// <summary>
+		/// Fills the controls from pageSetup. The offset and scale boxes are emptied first, so the
+		/// helpers that HandlePageSetupSelection calls refill them from the setup instead of
+		/// converting or storing the previous values. The units follow PaperUnits and are set after
+		/// the paper, whose selection sets them from the media's name.
+		/// </summary>
+		private void HandleSettings() {
+			if (pageSetup == null)
+				// Not ready yet
+				return;
+
+			m_updating = true;
+			textBoxCenterThePlotX.Text = "";
+			textBoxCenterThePlotY.Text = "";
+			textBoxScaleNumer.Text = "";
+			textBoxScaleDenom.Text = "";
+
+			// Paper sizes: the displayed medias, the stored one selected, else the first
+			comboBoxPaperSize.Items.Clear();
+			if (medias != null) {
+				foreach (Media m in medias) {
+					if (m.Display) {
+						comboBoxPaperSize.Items.Add(m);
+						if (m.MediaName == pageSetup.GetString("CanonicalMediaName"))
+							comboBoxPaperSize.SelectedItem = m;
+					}
+				}
+			}
+			if (comboBoxPaperSize.SelectedIndex < 0 && comboBoxPaperSize.Items.Count > 0)
+				comboBoxPaperSize.SelectedIndex = 0;
+			comboBoxUnits.Text = m_oUnits.UnitText((BbUnits)pageSetup.GetInt("PaperUnits"));
+
+			// Plot styles: an empty style sheet is the "None" entry
+			string sStyleSheet = pageSetup.GetString("StyleSheet");
+			comboBoxPenAssignments.Items.Clear();
+			comboBoxPenAssignments.Items.AddRange(((System.Collections.ArrayList)pageSetup.Get("PlotStyles")).ToArray());
+			comboBoxPenAssignments.SelectedIndex = Math.Max(0, comboBoxPenAssignments.Items.IndexOf(sStyleSheet == null || sStyleSheet.Length == 0 ? "None" : sStyleSheet));
+
+			// Views and plot area (Display 0, Extents 1, View 3, Window 4; Layout and Limits
+			// otherwise)
+			comboBoxView.Items.Clear();
+			comboBoxView.Items.AddRange(((System.Collections.ArrayList)pageSetup.Get("Views")).ToArray());
+			comboBoxView.SelectedIndex = comboBoxView.Items.IndexOf(pageSetup.GetString("ViewToPlot"));
+			posX1 = pageSetup.GetDouble("WinLowerLeftX");
+			posY1 = pageSetup.GetDouble("WinLowerLeftY");
+			posX2 = pageSetup.GetDouble("WinUpperRightX");
+			posY2 = pageSetup.GetDouble("WinUpperRightY");
+			switch (pageSetup.GetInt("PlotType")) {
+				case 0: radioButtonDisplay.Checked = true; break;
+				case 1: radioButtonExtents.Checked = true; break;
+				case 3: radioButtonView.Checked = true; break;
+				case 4: radioButtonWindow.Checked = true; break;
+				default: radioButtonLayout.Checked = true; break;
+			}
+
+			// Scale: Custom is item 0, standard scales follow in their stored order
+			comboBoxPlotScale.SelectedIndex = pageSetup.GetBool("UseStandardScale") ? pageSetup.GetInt("StandardScale") + 1 : 0;
+
+			// Offset and options
+			checkBoxCenterThePlot.Checked = pageSetup.GetBool("CenterPlot");
+			checkBoxHideObjects.Checked = pageSetup.GetBool("PlotHidden");
+			checkBoxPlotPaperspaceLast.Checked = pageSetup.GetBool("PlotViewportsFirst");
+			checkBoxPlotWithPlotStyles.Checked = pageSetup.GetBool("PlotWithPlotStyles");
+			checkBoxPlotObjectLineweights.Checked = pageSetup.GetBool("PlotWithLineWeights");
+			checkBoxScaleLineweights.Checked = pageSetup.GetBool("ScaleLineWeights");
+			m_updating = false;
+
+			HandlePageSetupSelection();
 		}
 
 		public void SaveSettings() {
@@ -1192,6 +1262,8 @@ namespace Mirilix.Tab
 		}
 
 		private void buttonWindow_Click(object sender, System.EventArgs e) {
+			// The dialog closes for the pick and reloads from the setup, so the edits go there first
+			SaveSettings();
 			GetRectangle();
 		}
 
@@ -1224,24 +1296,24 @@ namespace Mirilix.Tab
 			switch (comboBoxPageSetupSelect.SelectedIndex) {
 				case 0:
 					// Use defaults
-					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbDefault);
+					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNativePageSetup);
 					break;							
 				case 1:
 					if (m_updating) {
 						// Use the document
-						doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbDocument);
+						doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbCustomPageSetup);
 					}
 					else {
 						// Indicate restoration to defaults
 						// This is used to distinguish between brand new opening and
 						// restoration to default after initial opening
-						doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbDefault);
+						doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNativePageSetup);
 					}
 
 					break;
 				case 2:
 					// Use global
-					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbGlobal);
+					doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbGlobalPageSetup);
 					break;
 			}
 			

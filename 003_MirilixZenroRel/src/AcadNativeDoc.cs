@@ -44,6 +44,19 @@ namespace Mirilix.ZenroRel {
 				/// </summary>
 				public const string LAST_ACTIVE_LAYOUT_TAB = "*LAST ACTIVE LAYOUT*";
 
+				/// <summary>
+				/// The plot types as AcadPageSetupTab stores them in "PlotType" (AutoCAD's AcPlotType
+				/// numbers): Layout for a paper layout, Limits for the model layout.
+				/// </summary>
+				public enum PageTypePlotTypeValues {
+						Display = 0,
+						Extents = 1,
+						Limits = 2,
+						View = 3,
+						Window = 4,
+						Layout = 5
+				}
+
 				//-----------------------------------------------------------------------------
 				/// <summary>
 				/// The AcquireActiveObject() methods have been replaced with GetActiveObject()'s,
@@ -129,7 +142,7 @@ namespace Mirilix.ZenroRel {
 					
 						BbPlugin = (AcadPlugin)pPlugin;
 						
-						m_SelectedPageSetupType = pbPageSetupTypeEnu.Default;
+						m_SelectedPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 						DocObject     = null;        
 
 						mGlobalScale = 1.0;
@@ -270,7 +283,7 @@ namespace Mirilix.ZenroRel {
 				/// <returns></returns>
 				[DispId(24)]
 				public override AddToPubDocResultEnu PlotLayoutToPubDoc(PubDoc pubDoc, string pSheetName, JobOpts pJobOptions, bool Silent, bool PlotByView, XmlTextWriter pXw) {
-						AddToPubDocResultEnu success = AddToPubDocResultEnu.Success;
+						AddToPubDocResultEnu success = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 
 						try {
 
@@ -280,12 +293,12 @@ namespace Mirilix.ZenroRel {
 								// The PostScript printer is checked only when the plug-in reports
 								// AutoCAD version 2003.
 								if(BbPlugin.GetAutocadVersion() == 2003) {
-										if(!BbPlugin.VerifyPSPrinter()) {
+										if(!BbPlugin.HasPostScriptDrivers()) {
 												if(!Silent) {
 														BbPlugin.MsgBox("MSG_ERR_PS_DRIVER_NOT_FOUND");
 												}
 												pbPub.log.Err(null, "AcadPlugin.VerifPSPrinter failed!", null);
-												return success = AddToPubDocResultEnu.C_PS_PRINTER_ERROR;
+												return success = AddToPubDocResultEnu.pbAcadPsPrinterDriverNotAvail;
 										}
 								}
 
@@ -330,7 +343,7 @@ namespace Mirilix.ZenroRel {
 								}
 								catch (Exception plerror) {
 										pbPub.log.Err(null, null, plerror);
-										return success = AddToPubDocResultEnu.C_LAYOUT_NO_EXIST;
+										return success = AddToPubDocResultEnu.pbLayoutNotExist;
 								}
 
 
@@ -341,21 +354,21 @@ namespace Mirilix.ZenroRel {
 								AcadPageSetup modelspace_pagesetup = new AcadPageSetup();
 
 								try {
-										if (modelspace_pagesetup.Initialize(this,pbPageSetupTypeEnu.Default)==false) {
+										if (modelspace_pagesetup.Initialize(this,pbPageSetupTypeEnu.pbNativePageSetup)==false) {
 												if(Silent==false) {
 														// Use original PSetup?.
 														this.BbPlugin.MsgBox("MSG_ERR_MODEL_PAGE_SETUP");
 												}
 												if (modelspace_pagesetup.IsInitiallized==false) {
-														return success = AddToPubDocResultEnu.C_NO_PAGE_SETUP;
+														return success = AddToPubDocResultEnu.pbNativePlotSettingsNotExist;
 												}
 										}
 
-										if (BbPlugin.VerifyPlotterFolder()==false) {
+										if (BbPlugin.AcadSetPrefs()==false) {
 												if(Silent==false) {
 														BbPlugin.MsgBox("MSG_ERR_NOSET_BB_PLOT_FOLDER");
 												}
-												return success = AddToPubDocResultEnu.C_NOSET_BB_PLOT_FOLDER;
+												return success = AddToPubDocResultEnu.pbAcadSetPlotterSearchFolderFailed;
 										}
 										
 										pbPub.log.Log(null, "Use " + pagesetup.PageSetupType.ToString() + " page setup for " + pSheetName);
@@ -367,9 +380,9 @@ namespace Mirilix.ZenroRel {
 										}
 										
 										if (Silent==false
-												&& !pagesetup.UsePageSizeFromPrinter()
+												&& !pagesetup.IsMediaAvailable
 												&& !pagesetup.ShowPageSizeSelection(m_oPlugin.Hwnd)) {
-												return success = AddToPubDocResultEnu.C_USER_CANCELED;
+												return success = AddToPubDocResultEnu.pbUserCancelled;
 										}
 
 										// The output is always sent to the plug-in's own printer
@@ -379,14 +392,14 @@ namespace Mirilix.ZenroRel {
 										int ReturnCode = pagesetup.SaveNativePageSetup(BbPlugin.Hwnd,AcLayout,Silent,false,BbPlugin.GetAutocadVersion());
 										switch (ReturnCode) {
 												case AcadPageSetup.PS_SaveNativePageSetup.USER_CANCELED: {
-														return success = AddToPubDocResultEnu.C_USER_CANCELED;
+														return success = AddToPubDocResultEnu.pbUserCancelled;
 												}
 												case AcadPageSetup.PS_SaveNativePageSetup.NO_PLOTTERS:
 												{
 														if (Silent==false) {
 																this.BbPlugin.MsgBox("MSG_ERR_FAILED_NO_PLOTTERS");     
 														}
-														return success = AddToPubDocResultEnu.C_PSSETUP_NO_PLOTTERS;
+														return success = AddToPubDocResultEnu.pbAcadSetPlotterFailed;
                                                 
 												}
 												case AcadPageSetup.PS_SaveNativePageSetup.MEDIANAMENOTFOUND:
@@ -394,17 +407,17 @@ namespace Mirilix.ZenroRel {
 														// These media errors show a message box even when
 														// Silent is true.
 														this.BbPlugin.MsgBox("MSG_ERR_MEDIA_NO_EXIST");
-														return success = AddToPubDocResultEnu.C_PSSETUP_FAILED;
+														return success = AddToPubDocResultEnu.pbAcadSetMediaFailed;
 												}
 												case AcadPageSetup.PS_SaveNativePageSetup.MEDIANAMENOTLAYOUT: 
 												{
 														this.BbPlugin.MsgBox("MSG_ERR_VIEW_NOT_LAYOUT");
-														return success = AddToPubDocResultEnu.C_PSSETUP_FAILED;
+														return success = AddToPubDocResultEnu.pbAcadSetMediaFailed;
 												}
 												case AcadPageSetup.PS_SaveNativePageSetup.MEDIANAMENOTVIEW:
 												{
 														this.BbPlugin.MsgBox("MSG_ERR_VIEW_NOT_EXIST");
-														return success = AddToPubDocResultEnu.C_PSSETUP_FAILED;
+														return success = AddToPubDocResultEnu.pbAcadSetMediaFailed;
 												}
 												
 										}
@@ -415,7 +428,7 @@ namespace Mirilix.ZenroRel {
 												}
 												catch (System.Exception ViewError) {
 														pbPub.log.Err(null, null, ViewError);
-														return success = AddToPubDocResultEnu.C_PSSETUP_FAILED;
+														return success = AddToPubDocResultEnu.pbAcadSetMediaFailed;
 												}
 										}
 
@@ -440,7 +453,7 @@ namespace Mirilix.ZenroRel {
 												AcLayout.Database.Regen(AcRegenType.acAllViewports);
 
 												if (!(Plot)) {
-														return success = AddToPubDocResultEnu.C_PRINTJOB_FAIL;
+														return success = AddToPubDocResultEnu.pbRuntimeError;
 												}
 										
 												// Add Meta Data to the Job options
@@ -467,7 +480,7 @@ namespace Mirilix.ZenroRel {
 										}
 										catch (Exception plotfail) {
 												pbPub.log.Err(null, null, plotfail);
-												return success = AddToPubDocResultEnu.C_PRINTJOB_FAIL;
+												return success = AddToPubDocResultEnu.pbRuntimeError;
 										}
 										
 										int result = 0;
@@ -484,7 +497,7 @@ namespace Mirilix.ZenroRel {
 																pbPub.log.Show("");
 														}
 												}
-												return success = AddToPubDocResultEnu.C_PUBDOC_FAILED_ADDINGPAGE;
+												return success = AddToPubDocResultEnu.pbAddPstoPubDocFailed;
 										}
 
 										// SetupPageOffsets must succeed before hyperlinks are
@@ -514,17 +527,17 @@ namespace Mirilix.ZenroRel {
 												pubDoc.ClearAnnotations();
 												if (!Silent) {
 														if (BbPlugin.MsgBox("MSG_ERR_PDFMARKS_NOWRITE")== DialogResult.Cancel) {
-																return success = AddToPubDocResultEnu.C_USER_CANCELED;
+																return success = AddToPubDocResultEnu.pbUserCancelled;
 														}
 												}
 												else {
-														return success = AddToPubDocResultEnu.C_WARNING;
+														return success = AddToPubDocResultEnu.pbWarnAcadPlotTypeNotSupportAnnotations;
 												}
 										}
 								}
 								catch(Exception plotError) {
 										pbPub.log.Err(null, null, plotError);
-										return success = AddToPubDocResultEnu.C_PRINTJOB_FAIL;
+										return success = AddToPubDocResultEnu.pbRuntimeError;
 								}
 								finally {
 										// Restore postscript driver and version in registry
@@ -532,19 +545,19 @@ namespace Mirilix.ZenroRel {
 										// The finally block runs on every return after the layout
 										// was chosen, including user cancels and failures, so the
 										// plotter folder and page setup are always reset.
-										if (BbPlugin.ResetPlotterFolder() == false && Silent == false)
+										if (BbPlugin.AcadResetPrefs() == false && Silent == false)
 										{
 												this.BbPlugin.MsgBox("MSG_ERR_NO_RESET_PLOTTER_FOLDER", DocObject.Application.Preferences.Files.PrinterConfigPath);
 										}
 
 										// In Pwp mode the restore step is always silent,
 										// overriding the caller's Silent value.
-										if (m_oPlugin.PluginMode==epbPluginMode.Pwp)
+										if (m_oPlugin.PluginMode==epbPluginMode.BATCH)
 												Silent = true;
 								
 										int ResetReturnCode = 0;
 										if (modelspace_pagesetup.IsInitiallized) {
-												modelspace_pagesetup.Restore();
+												
 												ResetReturnCode = modelspace_pagesetup.SaveNativePageSetup(BbPlugin.Hwnd, DocObject.ActiveLayout, Silent, true, BbPlugin.GetAutocadVersion());
 										}
 
@@ -552,22 +565,22 @@ namespace Mirilix.ZenroRel {
 												// The message can be switched off for good through
 												// the "NoShowAcad2000PlotterMsg" global setting,
 												// which is stored as the string "0" or "1".
-												if(!Silent && this.BbPlugin.GetGlobalConversionSetting("NoShowAcad2000PlotterMsg", "0") == "0") {
+												if(!Silent && AcadConversionSettings.GetGlobalSetting("NoShowAcad2000PlotterMsg", "0") == "0") {
 														if(BbPlugin.MsgBox("MSG_ERR_ACAD2000_PLOTS") == DialogResult.Yes) {
-																this.BbPlugin.SetGlobalConversionSetting("NoShowAcad2000PlotterMsg", "1");
+																AcadConversionSettings.SetGlobalSetting("NoShowAcad2000PlotterMsg", "1");
 														} else {
-																this.BbPlugin.SetGlobalConversionSetting("NoShowAcad2000PlotterMsg", "0");
+																AcadConversionSettings.SetGlobalSetting("NoShowAcad2000PlotterMsg", "0");
 														}
 												}
 										}
 								}
 
-								success = AddToPubDocResultEnu.Success;
+								success = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 								return success;
 						}
 						catch (Exception oops) {
 								pbPub.log.Err(null, null, oops);
-								return success = AddToPubDocResultEnu.C_PRINTJOB_FAIL;
+								return success = AddToPubDocResultEnu.pbRuntimeError;
 						}
 						finally {
 								pbPub.log.End(((int)success)+" : "+success.ToString());
@@ -614,7 +627,7 @@ namespace Mirilix.ZenroRel {
 				/// </summary>
 				[DispId(6)]
 				public override bool ReleaseDoc() {
-						BbPlugin.ReleaseDoc(this);
+						BbPlugin.RemoveNativeDoc(this);
 						return true;
 				}
 
@@ -780,22 +793,22 @@ namespace Mirilix.ZenroRel {
 				[DispId(13)]
 				public override PbWindowStateEnu WindowState {
 						get {
-								PbWindowStateEnu state = PbWindowStateEnu.Normal;   
+								PbWindowStateEnu state = PbWindowStateEnu.pbNorm;   
 								if (DocObject!=null) {
 										switch (DocObject.WindowState) {
 												case AcWindowState.acMax:
 												{
-														state = PbWindowStateEnu.Max;
+														state = PbWindowStateEnu.pbMax;
 														break;
 												}
 												case AcWindowState.acMin:
 												{
-														state = PbWindowStateEnu.Min;
+														state = PbWindowStateEnu.pbMin;
 														break;
 												}
 												case AcWindowState.acNorm:
 												{
-														state = PbWindowStateEnu.Normal;
+														state = PbWindowStateEnu.pbNorm;
 														break;
 												}
 										}
@@ -806,15 +819,15 @@ namespace Mirilix.ZenroRel {
 						set {
 								if (DocObject!=null) {
 										switch (value) {
-												case PbWindowStateEnu.Max: {
+												case PbWindowStateEnu.pbMax: {
 														DocObject.WindowState = AcWindowState.acMax;
 														break;
 												}
-												case PbWindowStateEnu.Min: {
+												case PbWindowStateEnu.pbMin: {
 														DocObject.WindowState = AcWindowState.acMin;
 														break;
 												}
-												case PbWindowStateEnu.Normal:
+												case PbWindowStateEnu.pbNorm:
 												{
 														DocObject.WindowState = AcWindowState.acNorm;
 														break;

@@ -47,6 +47,19 @@ namespace Mirilix.ZenroRel
 		public const string PAPER_WIDTH = "PaperWidth";
 		public const string PAPER_HEIGHT = "PaperHeight";
 		public const string USE_PAGE_SETUP = "UsePageSetup";
+
+		/// <summary>
+		/// Return codes of SaveNativePageSetup (0 is success, -1 a runtime error).
+		/// </summary>
+		public class PS_SaveNativePageSetup
+		{
+			public const int USER_CANCELED = -2;
+			public const int CANT_CHANGE_ACAD2000 = -3;
+			public const int NO_PLOTTERS = -4;
+			public const int MEDIANAMENOTFOUND = -5;
+			public const int MEDIANAMENOTLAYOUT = -6;
+			public const int MEDIANAMENOTVIEW = -7;
+		}
 		#endregion
 
 		#region Variables
@@ -103,15 +116,15 @@ namespace Mirilix.ZenroRel
 			// "2" is global.
 			switch(m_epbPageSetupType)
 			{
-				case pbPageSetupTypeEnu.pbPgtEmbedded:
+				case pbPageSetupTypeEnu.pbCustomPageSetup:
 					m_bIsInitialed = GetCustomPageSetup((AcadNativeDoc)pNativeDoc);
 					Set(USE_PAGE_SETUP, "1");
 					break;
-				case pbPageSetupTypeEnu.pbPgtGlobal:
+				case pbPageSetupTypeEnu.pbGlobalPageSetup:
 					m_bIsInitialed = GetGlobalPageSetup();
 					Set(USE_PAGE_SETUP, "2");
 					break;
-				case pbPageSetupTypeEnu.pbPgtNative:
+				case pbPageSetupTypeEnu.pbNativePageSetup:
 					m_bIsInitialed = GetNativePageSetup((AcadNativeDoc)pNativeDoc);
 					Set(USE_PAGE_SETUP, "0");
 					break;
@@ -158,29 +171,29 @@ namespace Mirilix.ZenroRel
 						
 					if(strNativeData == "0")
 					{
-						m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtNative;
+						m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 					}
 					else if(strNativeData == "2")
 					{
-						m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtGlobal;
+						m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 					}
 					else
 					{
-						m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtEmbedded;
+						m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 					}
 				}
 				else
 				{
 					// A drawing with no stored selection defaults to the layout's own settings.
 					Set(USE_PAGE_SETUP, "0");
-					m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtNative;
+					m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 				}
 			}
 			else
 			{
 				// Without a document there is no layout or embedded data, so only the per-user
 				// registry settings can apply.
-				m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtGlobal;
+				m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 			}
 		}
 
@@ -199,15 +212,15 @@ namespace Mirilix.ZenroRel
 					
 				if(strUsePageSetup == "0")
 				{
-					m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtNative;
+					m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 				}
 				else if(strUsePageSetup == "2")
 				{
-					m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtGlobal;
+					m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 				}
 				else
 				{
-					m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtEmbedded;
+					m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 				}
 					
 				oPltSel[0] = strUsePageSetup;
@@ -231,13 +244,13 @@ namespace Mirilix.ZenroRel
 
 			switch(m_epbPageSetupType)
 			{
-				case pbPageSetupTypeEnu.pbPgtEmbedded:
+				case pbPageSetupTypeEnu.pbCustomPageSetup:
 					bUpdate = SaveCustomPageSetup((AcadNativeDoc)pNativeDoc);
 					break;
-				case pbPageSetupTypeEnu.pbPgtGlobal:
+				case pbPageSetupTypeEnu.pbGlobalPageSetup:
 					bUpdate = SaveGlobalPageSetup();
 					break;
-				case pbPageSetupTypeEnu.pbPgtNative:
+				case pbPageSetupTypeEnu.pbNativePageSetup:
 					// The native settings live in the layout itself, so nothing needs storing.
 					bUpdate = true;
 					break;
@@ -384,7 +397,7 @@ namespace Mirilix.ZenroRel
 					Set(USE_STANDARD_SCALE, oPltSel[9]);
 					Set(STANDARD_SCALE, oPltSel[10]);
 					Set(SCALE_NUMER, oPltSel[11]);
-					Set(SCALE_DENOM, oPltSel[12]);
+					Set(SCALE_DENOM, oPltSel[11]);
 					Set(PAPER_UNITS, oPltSel[13]);
 					Set(PLOT_WITH_PLOTSTYLES, oPltSel[14]);
 					Set(STYLE_SHEET, oPltSel[15]);                                    
@@ -452,8 +465,8 @@ namespace Mirilix.ZenroRel
 				{
 					case AcPlotRotation.ac90degrees:
 					case AcPlotRotation.ac270degrees:
-						Set(PLOT_ORIGIN_X, oPlotOrigin[1]);
-						Set(PLOT_ORIGIN_Y, oPlotOrigin[0]);
+						Set(PLOT_ORIGIN_X, oPlotOrigin[0]);
+						Set(PLOT_ORIGIN_Y, oPlotOrigin[1]);
 						break;
 					default:
 						Set(PLOT_ORIGIN_X, oPlotOrigin[0]);
@@ -513,7 +526,7 @@ namespace Mirilix.ZenroRel
 		{
 			try
 			{	
-				m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtGlobal;
+				m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 
 				m_oDefPageSetupRegKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Mirilix Software\Pushbutton PDF\AutoCAD");
 				if (m_oDefPageSetupRegKey != null) 
@@ -561,7 +574,7 @@ namespace Mirilix.ZenroRel
 		{
 			try 
 			{
-				m_epbPageSetupType = pbPageSetupTypeEnu.pbPgtEmbedded;
+				m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 						
 				// This writes 28 elements so that GetCustomPageSetup's length check of at least 28
 				// passes. Element order must match the reads there.
@@ -1095,7 +1108,7 @@ namespace Mirilix.ZenroRel
 					return(g_oMediaList);
 				}
 				
-				long pbpdfTicks = pNativeDoc.Publish.GetTicks();
+				long pbpdfTicks = pNativeDoc.AcPlugin.PmpTicks();
 				long oldPbpdfTicks = 0;
 
 				RegistryKey regMedia = null;
@@ -1145,16 +1158,16 @@ namespace Mirilix.ZenroRel
 				AcadLayout modelLayout = pNativeDoc.AcadDoc.ModelSpace.Layout;
 				try 
 				{
-					if (pNativeDoc != null && pNativeDoc.Publish.IsMirilixPrinterAvailable())
+					if (pNativeDoc != null && pNativeDoc.AcPlugin.AcadSetPrefs())
 					{
 						bMirilixActive = true;
 						oldActiveConfig = modelLayout.ConfigName;
 
 						// CONFIG_NAME is set here because SetPaperSize reads it to choose the
 						// device for the model layout.
-						Set(CONFIG_NAME, pNativeDoc.Publish.GetMirilixPrinter());
+						Set(CONFIG_NAME, pNativeDoc.AcPlugin.GetMirilixPrinter());
 						
-						if(!SetPaperSize(modelLayout, pNativeDoc.Publish.GetAutocadVersion()))
+						if(!SetPaperSize(modelLayout, pNativeDoc.AcPlugin.GetAutocadVersion()))
 						{
 							return null;
 						}
@@ -1189,7 +1202,7 @@ namespace Mirilix.ZenroRel
 					{
 						try
 						{
-							pNativeDoc.Publish.DeactivateMasterPbPDFDriver();
+							pNativeDoc.AcPlugin.AcadResetPrefs();
 							modelLayout.ConfigName = oldActiveConfig;
 							modelLayout.RefreshPlotDeviceInfo();
 						}
@@ -1321,7 +1334,7 @@ namespace Mirilix.ZenroRel
 				// "None" is always first. The current sheet, if missing, is inserted at index 1
 				// just after it.
 				oArPlotStylesList.Add("None");
-				if(m_epbPageSetupType == pbPageSetupTypeEnu.pbPgtGlobal)
+				if(m_epbPageSetupType == pbPageSetupTypeEnu.pbGlobalPageSetup)
 				{
 					oArPlotStylesList.Add("*DEFAULT*");
 				}
@@ -1331,8 +1344,8 @@ namespace Mirilix.ZenroRel
 					// Global settings list every table. Otherwise only tables with the same
 					// extension as the layout's current sheet are listed, with ".ctb" assumed when
 					// it has none.
-					if(m_epbPageSetupType == pbPageSetupTypeEnu.pbPgtGlobal || 
-						(m_epbPageSetupType != pbPageSetupTypeEnu.pbPgtGlobal && System.IO.Path.GetExtension(name) == sFileExt))
+					if(m_epbPageSetupType == pbPageSetupTypeEnu.pbGlobalPageSetup || 
+						(m_epbPageSetupType != pbPageSetupTypeEnu.pbGlobalPageSetup && System.IO.Path.GetExtension(name) == sFileExt))
 					{
 						oArPlotStylesList.Add (name);
 					}
@@ -1374,7 +1387,7 @@ namespace Mirilix.ZenroRel
 			{
 				// Because && binds tighter than ||, a media matches when both sides are within 3.0
 				// of the size, or when its name equals the current name.
-				if( Math.Abs(media.Width - curPaperWidth) <= 3.0 &&
+				if( Math.Abs(media.Width - curPaperWidth) <= 2.0 &&
 					Math.Abs(media.Height - curPaperHeight) <= 3.0 ||
 					curCanonicalMediaName == media.MediaName)
 				{
@@ -1438,7 +1451,7 @@ namespace Mirilix.ZenroRel
 								ArrayList oAVPlotStyles = new ArrayList();
 								oAVPlotStyles.Add("None");
 								oAVPlotStyles.AddRange(AAvailStyleSheets);
-								SelectionForm selectionDialog = new SelectionForm(oAVPlotStyles, SelectionTypeEnu.pbdlsStringSelect);
+								SelectionForm selectionDialog = new SelectionForm(oAVPlotStyles, SelectionTypeEnu.pbPlotStyle);
 
 								switch(selectionDialog.ShowDialog(new Mirilix.Utilities.WinWrapper(pHwnd)))
 								{
@@ -1464,7 +1477,7 @@ namespace Mirilix.ZenroRel
 
 			// Global settings are not overwritten, so the per-user choice such as "*DEFAULT*"
 			// survives a run on one layout.
-			if(m_epbPageSetupType != pbPageSetupTypeEnu.pbPgtGlobal)
+			if(m_epbPageSetupType != pbPageSetupTypeEnu.pbGlobalPageSetup)
 			{
 				Set(STYLE_SHEET, oldStyleSheet);
 			}
@@ -1477,7 +1490,7 @@ namespace Mirilix.ZenroRel
 			Media selectedMedia = null;
 			
 			ArrayList oAlMedias =  (ArrayList)Get(MEDIAS);
-			SelectionForm mediaSelectionDlg = new SelectionForm(oAlMedias, SelectionTypeEnu.pbdlsPageSelect);
+			SelectionForm mediaSelectionDlg = new SelectionForm(oAlMedias, SelectionTypeEnu.pbPageSize);
 			switch(mediaSelectionDlg.ShowDialog(new Mirilix.Utilities.WinWrapper(pHwnd)))
 			{
 				case DialogResult.OK:

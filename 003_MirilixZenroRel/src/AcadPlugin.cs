@@ -11,6 +11,7 @@ using Microsoft.Win32;
 using AutoCAD;
 using Mirilix;
 using Mirilix.SDK;
+using static Mirilix.SDK.PushbuttonPub;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI;
 using System.Xml;
@@ -80,6 +81,41 @@ namespace Mirilix.ZenroRel
     internal void OnDocSaveX(string pName)
     {
       OnDocSaveStub(pName);
+    }
+
+    [DispId(1)]
+    public override bool Initialize(object pNativeApp)
+    {
+      bool result = true;
+
+      try
+      {
+        log.Begin("ZenroRel.AcadPlugin.Initialize()");
+
+        m_oGlobalConversionSettings = new AcadConversionSettings();
+
+        m_oNativeApp = pNativeApp;
+        m_oAcadApp = (AcadApplication)pNativeApp;
+        m_oNativeDocs.Clear();
+
+        // AutoCAD's open and save events reach the host through OnDocOpenX/OnDocSaveX.
+        if (m_oAcadApp != null)
+        {
+          m_oAcadApp.EndOpen += new _DAcadApplicationEvents_EndOpenEventHandler(OnDocOpenX);
+          m_oAcadApp.EndSave += new _DAcadApplicationEvents_EndSaveEventHandler(OnDocSaveX);
+        }
+      }
+      catch(Exception e)
+      {
+        log.Err(null, null, e);
+        result = false;
+      }
+      finally
+      {
+        log.End(result.ToString());
+      }
+
+      return result;
     }
 
     [DispId(2)]
@@ -278,7 +314,7 @@ namespace Mirilix.ZenroRel
 
               // Plotting switches the active layout, which is why it is saved before the loop and
               // restored afterwards.
-              lFilePages = lDoc.PlotLayoutToPubDoc(lPubDoc, lName, lJobOpts.Copy(), false, lPlotAll, pXw);
+              lFilePages = (long)lDoc.PlotLayoutToPubDoc(lPubDoc, lName, lJobOpts.Copy(), false, lPlotAll, pXw);
 
               if(pXw != null)
               {
@@ -331,9 +367,9 @@ namespace Mirilix.ZenroRel
               pRegCode, lPdfFileName, m_oGlobalConversionSettings.AppName);
 
             // A cancelled save is neither an error nor a success and shows nothing.
-            if(lResult != pbSaveAsResultEnu.pbResultCanceled)  
+            if(lResult != pbSaveAsResultEnu.UserCancel)  
             {
-              if(lResult == pbSaveAsResultEnu.pbResultReaderNotInstalled)
+              if(lResult == pbSaveAsResultEnu.ViewerNotInstalled)
               {
                 log.Err(null, "ERROR: READER NOT INSTALLED", null);
                 MsgBox("MSG_ERR_READER_NOT_INSTALLED", Path.GetExtension(lPdfFileName));

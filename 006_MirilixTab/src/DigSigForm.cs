@@ -348,7 +348,6 @@ namespace Mirilix.Tab {
 			// 
 			// buttonOK
 			// 
-			this.buttonOK.DialogResult = DialogResult.OK;
 			this.buttonOK.Location = new Point(344, 456);
 			this.buttonOK.Name = "buttonOK";
 			this.buttonOK.Size = new Size(82, 28);
@@ -390,8 +389,8 @@ namespace Mirilix.Tab {
 				textBoxY2.Text == "")
 
 			{
-				// Clearing DialogResult keeps the form open even though the OK button carries
-				// DialogResult.OK.
+				// The OK button carries no DialogResult, because Mono closes a modal form as soon as
+				// one is set; only valid input sets OK below, so the form stays open here.
 				this.DialogResult = DialogResult.None;
 				PushbuttonPub.MsgBox(this.Handle, "MSG_ERR_DIGSIG_INPUTS");
 				return;
@@ -400,6 +399,7 @@ namespace Mirilix.Tab {
 			// The values are copied into digSig only after the checks pass. A failed check leaves
 			// the object untouched.
 			buttonGetRect_Click();
+			this.DialogResult = DialogResult.OK;
 		}
 
 		private void buttonGetRect_Click(object sender, System.EventArgs e)
