@@ -378,21 +378,25 @@ namespace Mirilix.SDK.Batch
                 m_eSwitchType = setup.PageSetupType;
                 adoc.CurrentSheetName = pSheetName;
 
-                if (pType != null && pType.Length > 0
-                    && !setup.Initialize(adoc, (pbPageSetupTypeEnu)Enum.Parse(typeof(pbPageSetupTypeEnu), pType, true)))
-                    return (int)result;
-
+                // the values in force before the switch
                 string[] old = null;
                 if (pCustomSettings != null)
                 {
                     old = new string[pCustomSettings.Length];
                     for (int i = 0; i < pCustomSettings.Length; i++)
+                        old[i] = pCustomSettings[i].Split('=')[0] + "=" + setup.GetString(pCustomSettings[i].Split('=')[0]);
+                }
+
+                if (pType != null && pType.Length > 0
+                    && !setup.Initialize(adoc, (pbPageSetupTypeEnu)Enum.Parse(typeof(pbPageSetupTypeEnu), pType, true)))
+                    return (int)result;
+
+                if (pCustomSettings != null)
+                    foreach (string setting in pCustomSettings)
                     {
-                        string[] pair = pCustomSettings[i].Split(new char[] { '=' }, 2);
-                        old[i] = pair[0] + "=" + setup.GetString(pair[0]);
+                        string[] pair = setting.Split(new char[] { '=' }, 2);
                         setup.Set(pair[0], pair[1]);
                     }
-                }
                 pType = m_eSwitchType.ToString();
                 pCustomSettings = old;
                 result = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
