@@ -196,7 +196,7 @@ internal class TabsDialog: Form
 		string helpContextID = "";
 		try
 		{
-			if (tabControl.SelectedTab.Controls.Count == 0)
+			if (tabControl.SelectedTab == null || tabControl.SelectedTab.Controls.Count == 0)
 				return;
 			ATabin aTabin = (ATabin)tabControl.SelectedTab.Controls[0];
 			helpContextID = StringDecoder.Decode("2.76\u00062)") + aTabin.HelpContextID + StringDecoder.Decode("t2.7");
