@@ -557,7 +557,7 @@ namespace Mirilix.ZenroRel {
 								
 										int ResetReturnCode = 0;
 										if (modelspace_pagesetup.IsInitiallized) {
-												
+												modelspace_pagesetup.Restore();
 												ResetReturnCode = modelspace_pagesetup.SaveNativePageSetup(BbPlugin.Hwnd, DocObject.ActiveLayout, Silent, true, BbPlugin.GetAutocadVersion());
 										}
 

@@ -397,7 +397,7 @@ namespace Mirilix.ZenroRel
 					Set(USE_STANDARD_SCALE, oPltSel[9]);
 					Set(STANDARD_SCALE, oPltSel[10]);
 					Set(SCALE_NUMER, oPltSel[11]);
-					Set(SCALE_DENOM, oPltSel[11]);
+					Set(SCALE_DENOM, oPltSel[12]);
 					Set(PAPER_UNITS, oPltSel[13]);
 					Set(PLOT_WITH_PLOTSTYLES, oPltSel[14]);
 					Set(STYLE_SHEET, oPltSel[15]);                                    
@@ -465,8 +465,8 @@ namespace Mirilix.ZenroRel
 				{
 					case AcPlotRotation.ac90degrees:
 					case AcPlotRotation.ac270degrees:
-						Set(PLOT_ORIGIN_X, oPlotOrigin[0]);
-						Set(PLOT_ORIGIN_Y, oPlotOrigin[1]);
+						Set(PLOT_ORIGIN_X, oPlotOrigin[1]);
+						Set(PLOT_ORIGIN_Y, oPlotOrigin[0]);
 						break;
 					default:
 						Set(PLOT_ORIGIN_X, oPlotOrigin[0]);
@@ -1387,7 +1387,7 @@ namespace Mirilix.ZenroRel
 			{
 				// Because && binds tighter than ||, a media matches when both sides are within 3.0
 				// of the size, or when its name equals the current name.
-				if( Math.Abs(media.Width - curPaperWidth) <= 2.0 &&
+				if( Math.Abs(media.Width - curPaperWidth) <= 3.0 &&
 					Math.Abs(media.Height - curPaperHeight) <= 3.0 ||
 					curCanonicalMediaName == media.MediaName)
 				{
