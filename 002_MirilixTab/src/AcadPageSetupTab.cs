@@ -383,7 +383,7 @@ namespace Mirilix.Tab
 				foreach (Media m in medias) {
 					if (m.Display) {
 						comboBoxPaperSize.Items.Add(m);
-						if (m.MediaName == pageSetup.GetString("CanonicalMediaName"))
+						if (String.Compare(m.MediaName, pageSetup.GetString("CanonicalMediaName"), true) == 0)
 							comboBoxPaperSize.SelectedItem = m;
 					}
 				}

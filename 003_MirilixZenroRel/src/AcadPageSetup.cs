@@ -1589,8 +1589,10 @@ namespace Mirilix.ZenroRel
 
 				foreach (string canonicalName in avail_wix_sizes)
 				{
-					if (canonicalName == sCanonicalMediaName)
+					// Mono's registry hands the cached media names back in lower case.
+					if (String.Compare(canonicalName, sCanonicalMediaName, true) == 0)
 					{
+						sCanonicalMediaName = canonicalName;
 						bFoundSize = true;
 						break;
 					}
