@@ -155,7 +155,8 @@ namespace Mirilix.SDK.Tests
 		[Fact]
 		public void Units_convert_both_ways_and_format_for_the_unit()
 		{
-			using (new CultureScope("en-US"))
+			// Numbers stay as the settings keep them, whatever the culture.
+			using (new CultureScope("de-DE"))
 			{
 				Units units = new Units();
 				List<Units.BbUnits> changes = new List<Units.BbUnits>();

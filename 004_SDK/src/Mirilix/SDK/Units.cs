@@ -5,8 +5,8 @@ namespace Mirilix.SDK
 {
 	/// <summary>
 	/// The paper units a tab shows its values in (the base unit, picked by the user), and the
-	/// conversions between it and inches or millimetres. Text boxes hold numbers in the current
-	/// culture.
+	/// conversions between it and inches or millimetres. Numbers are written as the settings keep
+	/// them (PushbuttonPub.NFI).
 	/// </summary>
 	public class Units
 	{
@@ -62,7 +62,7 @@ namespace Mirilix.SDK
 		{
 			if(pValue == null || pValue.Length == 0)
 				return "";
-			return Format(ToUnit(double.Parse(pValue), m_eUnit, pUnit), pUnit);
+			return Format(ToUnit(double.Parse(pValue, PushbuttonPub.NFI), m_eUnit, pUnit), pUnit);
 		}
 
 		/// <summary>
@@ -72,7 +72,7 @@ namespace Mirilix.SDK
 		{
 			if(pValue == null || pValue.Length == 0)
 				return "";
-			return Format(ToUnit(double.Parse(pValue), pUnit, m_eUnit), m_eUnit);
+			return Format(ToUnit(double.Parse(pValue, PushbuttonPub.NFI), pUnit, m_eUnit), m_eUnit);
 		}
 
 		/// <summary>
@@ -89,7 +89,7 @@ namespace Mirilix.SDK
 		public void FormatTextBox(ref TextBox pTextBox, BbUnits pUnit)
 		{
 			if(pTextBox.Text.Length > 0)
-				pTextBox.Text = Format(double.Parse(pTextBox.Text), pUnit);
+				pTextBox.Text = Format(double.Parse(pTextBox.Text, PushbuttonPub.NFI), pUnit);
 		}
 
 		private static double ToUnit(double pValue, BbUnits pFrom, BbUnits pTo)
@@ -101,7 +101,7 @@ namespace Mirilix.SDK
 
 		private static string Format(double pValue, BbUnits pUnit)
 		{
-			return pValue.ToString(pUnit == BbUnits.mm ? "0.00" : "0.000");
+			return pValue.ToString(pUnit == BbUnits.mm ? "0.00" : "0.000", PushbuttonPub.NFI);
 		}
 	}
 }
