@@ -1544,7 +1544,7 @@ namespace Mirilix.ZenroRel
 						PushbuttonPub.log.Log(null,"[Use Alternative ConfigName: " + oAvailConfigNames[oAvailConfigNames.Length-1] + "]");
 						Set(CONFIG_NAME, oAvailConfigNames[oAvailConfigNames.Length-1]);
 						Set(CANONICAL_MEDIA_NAME, curActiveLayout.CanonicalMediaName);
-						Set(PLOT_ROTATION, curActiveLayout.PlotRotation);
+						Set(PLOT_ROTATION, (int)curActiveLayout.PlotRotation);
 						bFoundConfig = true;
 					}
 				}
