@@ -94,16 +94,14 @@ namespace Mirilix.ZenroRel
 
         m_oGlobalConversionSettings = new AcadConversionSettings();
 
-        m_oNativeApp = pNativeApp;
-        m_oAcadApp = (AcadApplication)pNativeApp;
+        // Without an application (CreateNativeApp) the add-in starts AutoCAD, and QuitApp quits it.
+        m_oNativeApp = pNativeApp != null ? pNativeApp : new AcadApplication();
+        m_oAcadApp = (AcadApplication)m_oNativeApp;
         m_oNativeDocs.Clear();
 
         // AutoCAD's open and save events reach the host through OnDocOpenX/OnDocSaveX.
-        if (m_oAcadApp != null)
-        {
-          m_oAcadApp.EndOpen += new _DAcadApplicationEvents_EndOpenEventHandler(OnDocOpenX);
-          m_oAcadApp.EndSave += new _DAcadApplicationEvents_EndSaveEventHandler(OnDocSaveX);
-        }
+        m_oAcadApp.EndOpen += new _DAcadApplicationEvents_EndOpenEventHandler(OnDocOpenX);
+        m_oAcadApp.EndSave += new _DAcadApplicationEvents_EndSaveEventHandler(OnDocSaveX);
       }
       catch(Exception e)
       {

@@ -25,6 +25,11 @@ namespace AutoCAD
 		public event _DAcadApplicationEvents_EndOpenEventHandler EndOpen;
 		public event _DAcadApplicationEvents_EndSaveEventHandler EndSave;
 
+		/// <summary>AutoCAD started by the add-in itself (CreateNativeApp): its folders under the temp folder.</summary>
+		public AcadApplication() : this(Path.Combine(Path.GetTempPath(), "AutoCAD"))
+		{
+		}
+
 		public AcadApplication(string pRootFolder)
 		{
 			m_oDocuments = new AcadDocuments(this);

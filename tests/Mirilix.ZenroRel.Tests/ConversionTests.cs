@@ -30,6 +30,19 @@ namespace Mirilix.ZenroRel.Tests
 		}
 
 		[Fact]
+		public void CreateNativeAppStartsAutoCADAndReleaseNativeAppQuitsIt()
+		{
+			PushbuttonPub pub = new PushbuttonPub();
+			Assert.Equal(pbResult.pbSuccess, pub.CreateNativeApp("AutoCAD"));
+			AutoCAD.AcadApplication app = (AutoCAD.AcadApplication)pub.Plugin.NativeApp;
+			string file = Path.Combine(m_sTemp, "own.dwd");
+			File.WriteAllText(file, "layout Model 0 11 8.5 inches ANSI_A_(11.00_x_8.50_Inches)\n");
+			Assert.Equal(file, pub.Plugin.OpenDoc(file).FullName);
+			Assert.Equal(pbResult.pbSuccess, pub.ReleaseNativeApp());
+			Assert.Null(app.ActiveDocument);
+		}
+
+		[Fact]
 		public void ConvertToPDFStopsAtTheLicenceCheck()
 		{
 			Open();
