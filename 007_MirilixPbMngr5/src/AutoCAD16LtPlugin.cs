@@ -108,8 +108,8 @@ namespace Mirilix.PbMngr5
 				File.Delete(sAcSupportPath + BB_PDF_LG_BMP);
 				File.Delete(sAcSupportPath + BB_SET_SM_BMP);
 				File.Delete(sAcSupportPath + BB_SET_LG_BMP);
-				File.Delete(sAcSupportPath + BB_LT_MENU_MNS);
-				File.Delete(sAcSupportPath + BB_LT_MENU_MNU);
+				File.Delete(sAcSupportPath + BB_MENU_MNS);
+				File.Delete(sAcSupportPath + BB_MENU_MNU);
 
 				// The backups must exist here; without them the method fails before the backups
 				// are deleted.

@@ -117,10 +117,9 @@ namespace Mirilix.PbMngr5
 				File.Delete(sAcSupportPath + BB_PDF_LG_BMP);
 				File.Delete(sAcSupportPath + BB_SET_SM_BMP);
 				File.Delete(sAcSupportPath + BB_SET_LG_BMP);
-				// These names are never written into Support by AddMenus, which copies to the
-				// common names, so those common-named copies stay.
-				File.Delete(sAcSupportPath + BB_LT_MENU_MNS);
-				File.Delete(sAcSupportPath + BB_LT_MENU_MNU);
+				// AddMenus copies the variant menus under the common names.
+				File.Delete(sAcSupportPath + BB_MENU_MNS);
+				File.Delete(sAcSupportPath + BB_MENU_MNU);
 
 				// Restores the original menus from the backups; fails if no backup exists.
 				File.Copy(sAcSupportPath + "BB_aclt.mns", sAcSupportPath + ACAD_MENU_MNS, true);

@@ -130,8 +130,10 @@ namespace Mirilix.PbMngr5
 				FormPbMngr.log.Begin( "OfficePlugin.DeleteMenus" );
 				RegistryKey regkey;
 
-				// Only the INSTALL flag is cleared here. The Excel, PowerPoint and Word add-in
-				// keys written by AddMenus stay in place.
+				// Clears the INSTALL flag and removes the Excel, PowerPoint and Word add-in keys
+				// written by AddMenus. The delete ignores a missing key.
+				foreach (string sApp in new string[] { "Excel", "PowerPoint", "Word" })
+					Registry.LocalMachine.DeleteSubKey(m_sRegKeyPath+"\\"+sApp+"\\Addins\\MirilixOfficeAddIn.Connect",false);
 				regkey = Registry.LocalMachine.CreateSubKey("Software\\Mirilix Software\\Pushbutton PDF\\Office");
 				if (regkey != null)
 				{

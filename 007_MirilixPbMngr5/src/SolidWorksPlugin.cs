@@ -111,9 +111,8 @@ namespace Mirilix.PbMngr5
 			{
 				FormPbMngr.log.Begin( "SolidWorksPlugin.DeleteMenus" );
 				Registry.CurrentUser.DeleteSubKey("SOFTWARE\\Solidworks\\Startup\\Applications\\Mirilix Pushbutton PDF",false);
-				// This removes the applications key from the machine hive, while AddMenus writes
-				// it under the current user. Missing keys are ignored.
-				Registry.LocalMachine.DeleteSubKey("SOFTWARE\\Solidworks\\Applications\\Mirilix Pushbutton PDF",false);
+				// Both keys AddMenus wrote under the current user. Missing keys are ignored.
+				Registry.CurrentUser.DeleteSubKey("SOFTWARE\\Solidworks\\Applications\\Mirilix Pushbutton PDF",false);
 			}
 			catch(Exception ex)
 			{

@@ -173,6 +173,7 @@ namespace PbMngr5.Tests
 				Assert.Equal("original " + sExt + "\n", File.ReadAllText(Path.Combine(sSupport, "aclt." + sExt)));
 				Assert.False(File.Exists(Path.Combine(sSupport, "BB_aclt." + sExt)));
 			}
+			Assert.Empty(Directory.GetFiles(sSupport, "PbPDF*"));
 			Assert.False(IsListedChecked("AutoCAD LT 2002"));
 		}
 
@@ -192,6 +193,9 @@ namespace PbMngr5.Tests
 			Apply("SolidWorks", false);
 			Assert.Equal("0", Value(Registry.LocalMachine, PB_KEY + @"\Office", "INSTALL"));
 			Assert.Null(Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Solidworks\Startup\Applications\Mirilix Pushbutton PDF"));
+			Assert.Null(Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Solidworks\Applications\Mirilix Pushbutton PDF"));
+			foreach (string sApp in new string[] { "Excel", "PowerPoint", "Word" })
+				Assert.Null(Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Office\" + sApp + @"\Addins\MirilixOfficeAddIn.Connect"));
 			Assert.False(IsListedChecked("Microsoft Office"));
 		}
 	}
