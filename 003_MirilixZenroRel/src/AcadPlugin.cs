@@ -153,7 +153,7 @@ namespace Mirilix.ZenroRel
     public override bool ConvertToPDF(int pHwnd, int pRegCode, XmlTextWriter pXw, string pOutputPath, 
       bool pPromtFileName, bool pOpenInViewer, bool pDeletePsFile)
     {
-      bool result = true;
+      bool result = false;
 
       try
       {

@@ -75,9 +75,9 @@ namespace Mirilix.Tab
 			string sTitle;
 			string sResult;
 			// Each RGB byte is scaled to the 0..1 range that pdfmark /C expects, e.g.
-			// R=255,G=128,B=0 gives "[1 0.501960784313725 0]"; ToString follows the current
-			// culture, so a comma decimal separator would end up in the PostScript.
-			sCol = "[" + (System.Drawing.Color.FromArgb(TextColor).R / 255d).ToString() + " " + (System.Drawing.Color.FromArgb(TextColor).G / 255d).ToString() + " " + (System.Drawing.Color.FromArgb(TextColor).B / 255d).ToString() + "]";
+			// R=255,G=128,B=0 gives "[1 0.501960784313725 0]"; numbers are written with the
+			// SDK's number format, whatever the current culture.
+			sCol = "[" + (System.Drawing.Color.FromArgb(TextColor).R / 255d).ToString(PushbuttonPub.NFI) + " " + (System.Drawing.Color.FromArgb(TextColor).G / 255d).ToString(PushbuttonPub.NFI) + " " + (System.Drawing.Color.FromArgb(TextColor).B / 255d).ToString(PushbuttonPub.NFI) + "]";
 			sTitle = PubDoc.FormatPDFString(2, m_Title);
 			sResult = null;
 			switch (Type)
@@ -85,7 +85,7 @@ namespace Mirilix.Tab
 				case BookmarkType.SnapshotView:
 					// FitR takes left, bottom, right, top, so X1/Y1 and X2/Y2 are written in that
 					// order as one corner and then the opposite corner of the zoom area.
-					sResult = "[ /Title " + sTitle + " /Count " + GetNodeCount(false) + " /C " + sCol + " /F " + Style + " /Page " + Page + " /View [/FitR " + X1 + " " + Y1 + " " + X2 + " " + Y2 + "] /OUT pdfmark\r\n";
+					sResult = "[ /Title " + sTitle + " /Count " + GetNodeCount(false) + " /C " + sCol + " /F " + Style + " /Page " + Page + " /View [/FitR " + X1.ToString(PushbuttonPub.NFI) + " " + Y1.ToString(PushbuttonPub.NFI) + " " + X2.ToString(PushbuttonPub.NFI) + " " + Y2.ToString(PushbuttonPub.NFI) + "] /OUT pdfmark\r\n";
 					break;
 				case BookmarkType.LinkToFile:
 					// No space separates the style number from /Action, so the output reads e.g.

@@ -236,6 +236,7 @@ namespace Mirilix.Tab {
 			this.textBoxY2.TabIndex = 10;
 			this.textBoxY2.Text = "";
 			this.textBoxY2.KeyPress += new KeyPressEventHandler(textBox_KeyPress);
+			this.textBoxY2.Leave += new EventHandler(textBoxY2_Leave);
 			// 
 			// textBoxX2
 			// 
@@ -254,6 +255,7 @@ namespace Mirilix.Tab {
 			this.textBoxY1.Size = new Size(64, 25);
 			this.textBoxY1.TabIndex = 8;
 			this.textBoxY1.Text = "";
+			this.textBoxY1.KeyPress += new KeyPressEventHandler(textBox_KeyPress);
 			this.textBoxY1.Leave += new EventHandler(textBoxY2_Leave);
 			// 
 			// textBoxX1

@@ -73,6 +73,10 @@ namespace Mirilix.Batch.Tests
 			Assert.Equal(new object[] { "batch begin", "batch end" }, m_oEvents.ToArray());
 			Assert.Equal(epbPluginMode.NORMAL, Plugin.PluginMode);
 			Assert.Equal(output, Registry.CurrentUser.OpenSubKey(BLUEPRINT_KEY).GetValue("OutputFolder"));	// OK saved the options
+			string log;
+			using (StreamReader reader = new StreamReader(new FileStream(Path.Combine(Path.GetTempPath(), "PbPdfAcad16.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+				log = reader.ReadToEnd();
+			Assert.Contains("> StartAutoCADProccess", log.Substring(log.LastIndexOf("ZenroRel.AcadPlugin.ConvertToPDF")));	// the refused run is handed back
 		}
 
 		[Fact]

@@ -16,23 +16,32 @@ namespace Mirilix.Tab.Tests
 		public static readonly ResourceManager Strings = new ResourceManager("DalvoLor", typeof(PushbuttonPub).Assembly);
 
 		[Theory]
-		[InlineData(BookmarkType.JumpToPage, "[ /Title <506C616E> /Count 0 /C [1 0 0] /F 2 /Page 3 /View [/Fit] /OUT pdfmark\r\n")]
-		[InlineData(BookmarkType.SnapshotView, "[ /Title <506C616E> /Count 0 /C [1 0 0] /F 2 /Page 3 /View [/FitR 10 20 300 400] /OUT pdfmark\r\n")]
-		[InlineData(BookmarkType.LinkToFile, "[ /C [1 0 0] /F 2/Action /Launch /File <612E706466> /Title <506C616E> /OUT pdfmark\r\n")]
-		[InlineData(BookmarkType.Hyperlink, "[ /Title <506C616E> /Count 0 /C [1 0 0] /F 2 /Action << /Subtype /URI /URI <687474703A2F2F782E6F7267> >> /OUT pdfmark\r\n")]
-		public void BookmarkNode_WritesThePdfmarkOfItsType(BookmarkType pType, string pExpected)
+		[InlineData(BookmarkType.JumpToPage, "[ /Title <506C616E> /Count 0 /C [1 0.501960784313725 0] /F 2 /Page 3 /View [/Fit] /OUT pdfmark\r\n", "en-US")]
+		[InlineData(BookmarkType.SnapshotView, "[ /Title <506C616E> /Count 0 /C [1 0.501960784313725 0] /F 2 /Page 3 /View [/FitR 10.5 20 300.25 400] /OUT pdfmark\r\n", "de-DE")]
+		[InlineData(BookmarkType.LinkToFile, "[ /C [1 0.501960784313725 0] /F 2/Action /Launch /File <612E706466> /Title <506C616E> /OUT pdfmark\r\n", "en-US")]
+		[InlineData(BookmarkType.Hyperlink, "[ /Title <506C616E> /Count 0 /C [1 0.501960784313725 0] /F 2 /Action << /Subtype /URI /URI <687474703A2F2F782E6F7267> >> /OUT pdfmark\r\n", "en-US")]
+		public void BookmarkNode_WritesThePdfmarkOfItsType(BookmarkType pType, string pExpected, string pCulture)
 		{
-			BookmarkNode node = new BookmarkNode("Plan", pType, 3);
-			node.TextColor = Color.Red.ToArgb();
-			node.Style = 2;
-			node.X1 = 10;
-			node.Y1 = 20;
-			node.X2 = 300;
-			node.Y2 = 400;
-			node.FileName = "a.pdf";
-			node.URL = "http://x.org";
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(pCulture);	// de-DE: a comma culture
+			try
+			{
+				BookmarkNode node = new BookmarkNode("Plan", pType, 3);
+				node.TextColor = Color.FromArgb(255, 128, 0).ToArgb();
+				node.Style = 2;
+				node.X1 = 10.5;
+				node.Y1 = 20;
+				node.X2 = 300.25;
+				node.Y2 = 400;
+				node.FileName = "a.pdf";
+				node.URL = "http://x.org";
 
-			Assert.Equal(pExpected, node.GetBookMarkPS());
+				Assert.Equal(pExpected, node.GetBookMarkPS());
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
@@ -107,16 +116,18 @@ namespace Mirilix.Tab.Tests
 						Host.Find<TextBox>(form, "textBoxX1").Text = 1.5.ToString();
 						Host.Find<TextBox>(form, "textBoxY1").Text = "2";
 						Host.Find<TextBox>(form, "textBoxX2").Text = "4";
-						Host.Find<TextBox>(form, "textBoxY2").Text = 3.25.ToString();
 						Host.Find<ComboBox>(form, "comboBoxLayout").SelectedIndex = 1;
-						Host.Find<Button>(form, "buttonOK").PerformClick();
-					});
+						Host.Find<TextBox>(form, "textBoxY2").Focus();
+						Host.Find<TextBox>(form, "textBoxY2").Text = "12a";
+					},
+					() => Host.Find<TextBox>(form, "textBoxTitle").Focus(),	// leaving Y2 makes its text a number
+					() => Host.Find<Button>(form, "buttonOK").PerformClick());
 
 				Assert.True(messageShown);
 				Assert.True(openAfterMessage);
 				Assert.Equal(DialogResult.OK, result);
 				Assert.Same(sig, form.DigitalSignature);
-				Assert.Equal(new object[] { "Approved", "Site manager", 1.5, 2.0, 4.0, 3.25, "Layout2" },
+				Assert.Equal(new object[] { "Approved", "Site manager", 1.5, 2.0, 4.0, 0.0, "Layout2" },
 					new object[] { sig.Name, sig.Description, sig.X1, sig.Y1, sig.X2, sig.Y2, sig.Layout });
 			}
 		}

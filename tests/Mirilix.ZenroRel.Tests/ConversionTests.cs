@@ -46,7 +46,7 @@ namespace Mirilix.ZenroRel.Tests
 		public void ConvertToPDFStopsAtTheLicenceCheck()
 		{
 			Open();
-			Plugin.ConvertToPDF(0, 102);
+			Assert.False(Plugin.ConvertToPDF(0, 102));
 			Assert.Empty(Directory.GetFiles(m_sTemp, "*.pdf", SearchOption.AllDirectories));
 		}
 

@@ -196,9 +196,11 @@ namespace Mirilix.SDK
         /// </summary>
         public void StartAutoCADProccess(int pHwnd, bool pShowOptions)
         {
+            PushbuttonPub.log.Begin("StartAutoCADProccess");
             StopAutoCADProccess(pHwnd);
             if (pShowOptions)
                 ShowDialog(new WinWrapper((IntPtr)pHwnd));
+            PushbuttonPub.log.End(null);
         }
     }
 }
