@@ -1155,6 +1155,7 @@ namespace Mirilix.ZenroRel
 		
 				bool bMirilixActive = false;
 				string oldActiveConfig = "";
+				string oldMediaName = "";
 				AcadLayout modelLayout = pNativeDoc.AcadDoc.ModelSpace.Layout;
 				try 
 				{
@@ -1162,6 +1163,7 @@ namespace Mirilix.ZenroRel
 					{
 						bMirilixActive = true;
 						oldActiveConfig = modelLayout.ConfigName;
+						oldMediaName = modelLayout.CanonicalMediaName;
 
 						// CONFIG_NAME is set here because SetPaperSize reads it to choose the
 						// device for the model layout.
@@ -1196,14 +1198,15 @@ namespace Mirilix.ZenroRel
 				}
 				finally
 				{
-					// The model layout's previous device is restored whether the enumeration
-					// succeeded or not.
+					// The model layout's previous device and media are restored whether the
+					// enumeration succeeded or not.
 					if(bMirilixActive && pNativeDoc != null)
 					{
 						try
 						{
 							pNativeDoc.AcPlugin.AcadResetPrefs();
 							modelLayout.ConfigName = oldActiveConfig;
+							modelLayout.CanonicalMediaName = oldMediaName;
 							modelLayout.RefreshPlotDeviceInfo();
 						}
 						catch(System.Exception e)

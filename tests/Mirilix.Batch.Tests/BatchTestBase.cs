@@ -37,6 +37,7 @@ namespace Mirilix.Batch.Tests
 			File.WriteAllText(Path.Combine(m_sTemp, "acad/Plotters/Plotter.pc3"), "");
 			Directory.CreateDirectory(Path.Combine(m_sTemp, "pb/PC3"));
 			File.WriteAllText(Path.Combine(m_sTemp, "pb/PC3/Mirilix PS8 HighRes.pc3"), "");
+			Registry.CurrentUser.DeleteSubKeyTree(PB_KEY + @"\AutoCAD", false);	// no media list cached by an earlier run (Mono gives its names lowercased)
 			SetValue(Registry.LocalMachine, PB_KEY + @"\Plugins", "AutoCAD", typeof(AcadPlugin).Assembly.Location);
 			SetValue(Registry.LocalMachine, PB_KEY + @"\AutoCAD", "InstallFolder", Path.Combine(m_sTemp, "pb"));
 			m_oApp = new AcadApplication(Path.Combine(m_sTemp, "acad"));

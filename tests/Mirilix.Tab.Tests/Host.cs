@@ -35,6 +35,7 @@ namespace Mirilix.Tab.Tests
 			{
 				// The plug-in and the tabs are registered at the paths they were loaded from, so that
 				// GUITap's tabs are this test's types.
+				Registry.CurrentUser.DeleteSubKeyTree(PB_KEY + @"\AutoCAD", false);	// no media list cached by an earlier run (Mono gives its names lowercased)
 				Set(Registry.LocalMachine, PB_KEY + @"\Plugins", "AutoCAD", typeof(Mirilix.ZenroRel.AcadPlugin).Assembly.Location);
 				Set(Registry.LocalMachine, PB_KEY + @"\AutoCAD", "InstallFolder", Folder, "SettingsFolder", Folder, "HelpFile", Path.Combine(Folder, "help.chm"));
 				Type[] tabs = { typeof(AcadConversionSettingsTab), typeof(AcadPageSetupTab) };

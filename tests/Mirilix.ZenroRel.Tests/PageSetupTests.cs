@@ -37,6 +37,14 @@ namespace Mirilix.ZenroRel.Tests
 			Assert.Equal("ANSI_A_(11.00_x_8.50_Inches) 0", ps.GetString("CanonicalMediaName") + " " + ps.GetString("PlotRotation"));
 		}
 
+		[Fact]
+		public void BuildingTheMediaListLeavesTheModelOnItsOwnPaper()
+		{
+			typeof(AcadPageSetup).GetField("g_oMediaList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			AcadNativeDoc doc = Open();
+			Assert.Equal("ANSI_A_(11.00_x_8.50_Inches)", ((AcadDocument)doc.AcadDoc).ModelSpace.Layout.CanonicalMediaName);
+		}
+
 		[Theory]
 		[InlineData("ISO_A4_(210.00_x_297.00_MM)", 1, 1, 0, "ISO_A4_(210.00_x_297.00_MM)", true)]	// by name
 		[InlineData("", 212.5, 294.5, 0, "ISO_A4_(210.00_x_297.00_MM)", true)]	// by size, 3 mm either way
