@@ -145,22 +145,4 @@ namespace Mirilix.SDK.Tests
 			return (T)pObject.GetType().GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pObject);
 		}
 	}
-
-	/// <summary>
-	/// The current culture set to one, until disposed.
-	/// </summary>
-	sealed class CultureScope : IDisposable
-	{
-		readonly CultureInfo m_oOld = Thread.CurrentThread.CurrentCulture;
-
-		public CultureScope(string pName)
-		{
-			Thread.CurrentThread.CurrentCulture = new CultureInfo(pName);
-		}
-
-		public void Dispose()
-		{
-			Thread.CurrentThread.CurrentCulture = m_oOld;
-		}
-	}
 }

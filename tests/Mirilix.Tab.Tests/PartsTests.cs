@@ -22,9 +22,7 @@ namespace Mirilix.Tab.Tests
 		[InlineData(BookmarkType.Hyperlink, "[ /Title <506C616E> /Count 0 /C [1 0.501960784313725 0] /F 2 /Action << /Subtype /URI /URI <687474703A2F2F782E6F7267> >> /OUT pdfmark\r\n", "en-US")]
 		public void BookmarkNode_WritesThePdfmarkOfItsType(BookmarkType pType, string pExpected, string pCulture)
 		{
-			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(pCulture);	// de-DE: a comma culture
-			try
+			using (new Mirilix.SDK.Tests.CultureScope(pCulture))	// de-DE: a comma culture
 			{
 				BookmarkNode node = new BookmarkNode("Plan", pType, 3);
 				node.TextColor = Color.FromArgb(255, 128, 0).ToArgb();
@@ -37,10 +35,6 @@ namespace Mirilix.Tab.Tests
 				node.URL = "http://x.org";
 
 				Assert.Equal(pExpected, node.GetBookMarkPS());
-			}
-			finally
-			{
-				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 			}
 		}
 
