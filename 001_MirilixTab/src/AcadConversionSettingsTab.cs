@@ -704,6 +704,7 @@ namespace Mirilix.Tab
 				{
 				}
 			}
+			frm.Dispose();
 		}
 
 		#endregion
@@ -734,9 +735,8 @@ namespace Mirilix.Tab
 		/// <returns></returns>
 		private String ReadRegistryAuto(String name, String defaultValue)
 		{
-			String ret = "";
-			// The key is opened read-only. When the key is absent, an empty string is returned,
-			// not the default.
+			String ret = defaultValue;
+			// The key is opened read-only. When the key is absent, the default is returned.
 			RegistryKey key2 = Registry.CurrentUser.OpenSubKey("Software\\Mirilix Software\\Pushbutton PDF\\AutoCAD");
 			if (key2!=null)
 			{

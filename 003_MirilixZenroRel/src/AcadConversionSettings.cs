@@ -228,12 +228,11 @@ namespace Mirilix.ZenroRel
 		{
 			// global settings are located under HLKM, only code that can write
 			//	to these settings will also have admin access
-			string val = "";
+			string val = pDefault;
 			RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Mirilix Software\Pushbutton PDF\AutoCAD");
 			if (key != null)
 			{
-				// The default is returned only when the key exists; a missing key gives an empty
-				// string, not pDefault.
+				// A missing key or value gives pDefault.
 				val = (string) key.GetValue(pKey,pDefault);
 				key.Close();
 			}

@@ -223,13 +223,13 @@ namespace Mirilix.ZenroRel {
 								AcadNativeDoc.InternalActiveAcadNativeDoc = this;
 								AcadDocument run = Acad.Application.Documents.Open(pFileName,false,Missing.Value);
 
-								// Initialize runs only on the first open. After that, success is
-								// forced to true even if Initialize failed.
+								// Initialize runs only on the first open; the open succeeds
+								// only if a document came back and is initialised.
 								if (Inilized==false && run!=null) {
 										success = Initialize(run);
 								}
 								bClosed = false;
-								success = true;
+								success = (run!=null && Inilized);
 						}
 						catch(Exception Err) {
 								pbPub.log.Err(null, "Exception Opening AutoCad drawing!", Err);
@@ -1188,14 +1188,13 @@ namespace Mirilix.ZenroRel {
 										double[] UCSLowerLeft = (double[])DocObject.GetVariable("EXTMIN");
 										double[] UCSUpperRight = (double[])DocObject.GetVariable("EXTMAX");
 
-										// The lower-left corner is translated into paper-space
-										// DCS, while the other plot types use display DCS. The
-										// upper-right corner is computed but never used for the
-										// offset.
+										// The lower-left corner is translated into display DCS,
+										// as for the other plot types. The upper-right corner is
+										// computed but never used for the offset.
 										double[] WCSLowerLeft = (double[])DocObject.Utility.TranslateCoordinates(
-																UCSLowerLeft, AcCoordinateSystem.acWorld, AcCoordinateSystem.acPaperSpaceDCS, 0, null);
+																UCSLowerLeft, AcCoordinateSystem.acWorld, AcCoordinateSystem.acDisplayDCS, 0, null);
 										double[] WCSUpperRight = (double[])DocObject.Utility.TranslateCoordinates(
-																UCSUpperRight, AcCoordinateSystem.acWorld, AcCoordinateSystem.acPaperSpaceDCS, 0, null);
+																UCSUpperRight, AcCoordinateSystem.acWorld, AcCoordinateSystem.acDisplayDCS, 0, null);
 
 										GlobalXOffset = GlobalXOffset - (WCSLowerLeft[0]* GlobalScale);
 										GlobalYOffset = GlobalYOffset - (WCSLowerLeft[1]* GlobalScale);

@@ -934,7 +934,7 @@ namespace Mirilix.ZenroRel
 						// Calculate the paper size minus the margins
 						double curScaleNumer = 0;
 						
-						// GetCustomScale returns paper units per drawing unit as numerator over
+						// GetCustomScale returns the layout's paper units per drawing unit as numerator over
 						// denominator. After division and conversion, curScaleNumer is millimetres
 						// per drawing unit. For example, 1 inch to 48 units gives 25.4 / 48 =
 						// 0.529.
@@ -943,7 +943,7 @@ namespace Mirilix.ZenroRel
 						// This gives us the scale factor we need
 						layout.GetCustomScale(out curScaleNumer, out scaleFactor);
 						curScaleNumer = curScaleNumer / scaleFactor;
-						if (GetInt(PAPER_UNITS) == (int)AcPlotPaperUnits.acInches)
+						if (layout.PaperUnits == AcPlotPaperUnits.acInches)
 						{
 							curScaleNumer *= 25.4;
 						}
@@ -1108,7 +1108,8 @@ namespace Mirilix.ZenroRel
 					return(g_oMediaList);
 				}
 				
-				long pbpdfTicks = pNativeDoc.AcPlugin.PmpTicks();
+				// Without a document (global settings) any cached list is taken, else the fallback one.
+				long pbpdfTicks = pNativeDoc != null ? pNativeDoc.AcPlugin.PmpTicks() : 0;
 				long oldPbpdfTicks = 0;
 
 				RegistryKey regMedia = null;
@@ -1156,7 +1157,7 @@ namespace Mirilix.ZenroRel
 				bool bMirilixActive = false;
 				string oldActiveConfig = "";
 				string oldMediaName = "";
-				AcadLayout modelLayout = pNativeDoc.AcadDoc.ModelSpace.Layout;
+				AcadLayout modelLayout = pNativeDoc != null ? pNativeDoc.AcadDoc.ModelSpace.Layout : null;
 				try 
 				{
 					if (pNativeDoc != null && pNativeDoc.AcPlugin.AcadSetPrefs())
@@ -1169,9 +1170,10 @@ namespace Mirilix.ZenroRel
 						// device for the model layout.
 						Set(CONFIG_NAME, pNativeDoc.AcPlugin.GetMirilixPrinter());
 						
+						// Without the device the hard-coded list below is used.
 						if(!SetPaperSize(modelLayout, pNativeDoc.AcPlugin.GetAutocadVersion()))
 						{
-							return null;
+							throw new InvalidOperationException("Could not set the printer on the model layout");
 						}
 
 						PushbuttonPub.log.Log(null,"Read media values from PC3 file!");

@@ -260,11 +260,13 @@ namespace Mirilix.ZenroRel
               {
                 try
                 {
-                  // if this throws then just continue and prompt for the file name
+                  // if this throws then just continue and prompt for the file name;
+                  // an existing PDF is opened without truncating and is kept
                   FileInfo pf = new FileInfo(lPdfFileName);
-                  FileStream pfs = pf.Create();
+                  bool lExists = pf.Exists;
+                  FileStream pfs = lExists ? pf.OpenWrite() : pf.Create();
                   pfs.Close();
-                  File.Delete(lPdfFileName);
+                  if (!lExists) File.Delete(lPdfFileName);
                   break;
                 }
                 catch(Exception e)

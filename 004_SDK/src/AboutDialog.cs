@@ -215,7 +215,7 @@ class AboutDialog : Form
   private void OnFormLoad ( Object pSender, System.EventArgs pArgs )
   {
     // Set the Plugin version number
-    labelHistory.Text = "" + GetUtilitiesVersion();
+    labelTitle.Text = "" + GetUtilitiesVersion();
 
     labelVersion.Text = StringDecoder.Decode( "\u000C?()354z" ) + PushbuttonPub.GetVersionNumber( productCode );
     // Show serial number

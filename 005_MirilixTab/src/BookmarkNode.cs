@@ -54,6 +54,7 @@ namespace Mirilix.Tab
 			// here; a new field must be added here too or clones will lose it.
 			BookmarkNode NewNode = (BookmarkNode)base.Clone();
 			NewNode.Title = Title;
+			NewNode.BookmarkName = BookmarkName;
 			NewNode.Text = Text;
 			NewNode.Type = Type;
 			NewNode.Page = Page;

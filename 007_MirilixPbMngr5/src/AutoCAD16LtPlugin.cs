@@ -17,7 +17,7 @@ namespace Mirilix.PbMngr5
 
 		public override bool Init()
 		{
-			RegistryKey rkPathKey;
+			RegistryKey rkPathKey = null;
 			try
 			{
 				FormPbMngr.log.Begin("AutoCAD16LtPlugin.Init");
@@ -42,6 +42,7 @@ namespace Mirilix.PbMngr5
 			}
 			finally
 			{
+				if (rkPathKey != null) rkPathKey.Close();
 				FormPbMngr.log.End(m_bIsInitialized.ToString());
 			}
 			return m_bIsInitialized;
@@ -71,11 +72,17 @@ namespace Mirilix.PbMngr5
 					File.Copy(sBbSourcePath + BB_LT_MENU_MNU, sAcSupportPath + BB_MENU_MNU, true);
 
 					// No overwrite keeps the first backup of the unmerged menus; a second install
-					// throws here before merging again.
+					// throws here before merging again. Compiled menus may be absent, so their
+					// errors are ignored.
 					File.Copy(sAcSupportPath + ACAD_MENU_MNS, sAcSupportPath + "BB_aclt.mns", false);
 					File.Copy(sAcSupportPath + ACAD_MENU_MNU, sAcSupportPath + "BB_aclt.mnu", false);
+					try
+					{
 					File.Copy(sAcSupportPath + ACAD_MENU_MNR, sAcSupportPath + "BB_aclt.mnr", false);
 					File.Copy(sAcSupportPath + ACAD_MENU_MNC, sAcSupportPath + "BB_aclt.mnc", false);
+					}
+					catch (System.Exception)
+					{}
 
 					FileAppend(sAcSupportPath + ACAD_MENU_MNS, sAcSupportPath + BB_MENU_MNS);
 					FileAppend(sAcSupportPath + ACAD_MENU_MNU, sAcSupportPath + BB_MENU_MNU);

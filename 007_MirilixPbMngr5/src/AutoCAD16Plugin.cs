@@ -63,9 +63,9 @@ namespace Mirilix.PbMngr5
 						sLocalMachineLoader = (string) rkBbKey.GetValue("LOADER");
 						rkBbKey.Close();
 					}
-					// Two missing LOADER values compare equal, so the add-in is then shown as
-					// selected.
-					m_bSelected = (sCurrentUserLoader == sLocalMachineLoader);
+					// The add-in is selected when the user's loader is the machine's; two missing
+					// LOADER values are not.
+					m_bSelected = (!string.IsNullOrEmpty(sCurrentUserLoader) && sCurrentUserLoader == sLocalMachineLoader);
 					m_bIsInitialized = true;
 				}
 				rkPathKey.Close();

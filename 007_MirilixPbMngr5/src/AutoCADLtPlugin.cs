@@ -27,7 +27,7 @@ namespace Mirilix.PbMngr5
 
 		public override bool Init()
 		{
-			RegistryKey rkPathKey;
+			RegistryKey rkPathKey = null;
 			try
 			{
 				FormPbMngr.log.Begin("AutoCADLtPlugin.Init");
@@ -53,6 +53,7 @@ namespace Mirilix.PbMngr5
 			}
 			finally
 			{
+				if (rkPathKey != null) rkPathKey.Close();
 				FormPbMngr.log.End(m_bIsInitialized.ToString());
 			}
 			return m_bIsInitialized;
@@ -82,11 +83,17 @@ namespace Mirilix.PbMngr5
 				File.Copy(sBbSourcePath + BB_LT_MENU_MNU, sAcSupportPath + BB_MENU_MNU, true);
 
 				// No overwrite, so an existing backup is never replaced by an already merged menu;
-				// if a backup exists the copy throws and nothing is merged.
+				// if a backup exists the copy throws and nothing is merged. Compiled menus may be
+				// absent, so their errors are ignored.
 				File.Copy(sAcSupportPath + ACAD_MENU_MNS, sAcSupportPath + "BB_aclt.mns", false);
 				File.Copy(sAcSupportPath + ACAD_MENU_MNU, sAcSupportPath + "BB_aclt.mnu", false);
+				try
+				{
 				File.Copy(sAcSupportPath + ACAD_MENU_MNR, sAcSupportPath + "BB_aclt.mnr", false);
 				File.Copy(sAcSupportPath + ACAD_MENU_MNC, sAcSupportPath + "BB_aclt.mnc", false);
+				}
+				catch (System.Exception)
+				{}
 
 				FileAppend(sAcSupportPath + ACAD_MENU_MNS, sAcSupportPath + BB_MENU_MNS);
 				FileAppend(sAcSupportPath + ACAD_MENU_MNU, sAcSupportPath + BB_MENU_MNU);

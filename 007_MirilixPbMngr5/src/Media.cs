@@ -34,13 +34,13 @@ namespace Mirilix.PbMngr5
 
 		/// <summary>
 		/// If the key is missing or any value fails to parse, every exception is swallowed. The
-		/// fields are then left at their defaults, so FormName is null and sorting will throw.
+		/// fields are then left at their defaults, so FormName is null; such a media sorts first.
 		/// </summary>
 		public Media(string pMediaName)
 		{
 			try
 			{
-				RegistryKey regkey = Registry.CurrentUser.OpenSubKey( REG_KEY_MEDIA+@"\"+pMediaName );
+				using (RegistryKey regkey = Registry.CurrentUser.OpenSubKey( REG_KEY_MEDIA+@"\"+pMediaName ))
 				if ( regkey != null )
 				{
 					string sLocalName = (string) regkey.GetValue("LocalName");
@@ -119,7 +119,7 @@ namespace Mirilix.PbMngr5
 			
 			Media you = (Media) o;
 
-			int result = this.FormName.CompareTo( you.FormName );
+			int result = string.Compare( this.FormName, you.FormName );
 			if ( result != 0 ) return result;
 
 			if ( Width < you.Width ) return -1;
@@ -128,7 +128,7 @@ namespace Mirilix.PbMngr5
 			if ( Height < you.Height ) return -1;
 			if ( Height > you.Height ) return 1;
 			
-			return this.MediaName.CompareTo( you.MediaName );
+			return string.Compare( this.MediaName, you.MediaName );
 		}
 
 		public void Save()

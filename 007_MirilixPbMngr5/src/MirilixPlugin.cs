@@ -71,8 +71,8 @@ namespace Mirilix.PbMngr5
 		}
 
 		/// <summary>
-		/// Acts only when the checkbox differs from the stored state; the state is changed before
-		/// installing, so a failed AddMenus or DeleteMenus still leaves it marked as done.
+		/// Acts only when the checkbox differs from the stored state; the state changes only when
+		/// AddMenus or DeleteMenus succeeds, so a failed one is tried again by the next Update.
 		/// </summary>
 		public virtual bool Update(CheckedListBox pList)
 		{
@@ -82,12 +82,9 @@ namespace Mirilix.PbMngr5
 				bool bChecked = pList.GetItemChecked(m_index);
 				if (m_bSelected != bChecked)
 				{
+					if (!(bChecked ? AddMenus() : DeleteMenus()))
+						return false;
 					m_bSelected = bChecked;
-
-					if (bChecked)
-						return AddMenus();
-					else
-						return DeleteMenus();
 				}
 			}
 			catch (System.Exception exc)
@@ -110,11 +107,9 @@ namespace Mirilix.PbMngr5
 			try
 			{
 				FormPbMngr.log.Begin("MirilixPlugin.FileAppend");
-				StreamWriter sw = File.AppendText(File1);
-				StreamReader sr = new StreamReader(File.OpenRead(File2));
-				sw.Write(sr.ReadToEnd());
-				sw.Close();
-				sr.Close();
+				using (StreamWriter sw = File.AppendText(File1))
+				using (StreamReader sr = new StreamReader(File.OpenRead(File2)))
+					sw.Write(sr.ReadToEnd());
 			}
 			catch (System.Exception exc)
 			{

@@ -33,10 +33,9 @@ namespace Mirilix.PbMngr5
 				m_sAppFolder = "";
 				m_bSelected = false;
 
-				// CreateSubKey is used rather than OpenSubKey, so reading the setting also creates
-				// the key if it is missing. When INSTALL is absent or not the string "1", the
-				// plugin reads as not selected.
-				RegistryKey regkey = Registry.LocalMachine.CreateSubKey("Software\\Mirilix Software\\Pushbutton PDF\\Office");
+				// The key is only read. When it or INSTALL is absent, or INSTALL is not the
+				// string "1", the plugin reads as not selected.
+				RegistryKey regkey = Registry.LocalMachine.OpenSubKey("Software\\Mirilix Software\\Pushbutton PDF\\Office");
 				if (regkey != null)
 				{
 					m_bSelected = ((string) regkey.GetValue("INSTALL") == "1");

@@ -24,10 +24,13 @@ namespace AutoCAD
 		/// <summary>
 		/// The stand-in has one plain view: no twist, no zoom, no viewports, and the UCS is the
 		/// world. World, display and paper space coordinates are therefore the same; the point
-		/// comes back as X, Y, Z.
+		/// comes back as X, Y, Z. As in AutoCAD, paper space DCS converts only to or from display DCS.
 		/// </summary>
 		public object TranslateCoordinates(object Point, AcCoordinateSystem FromCoordSystem, AcCoordinateSystem ToCoordSystem, int Displacement, object OCSNormal)
 		{
+			if ((FromCoordSystem == AcCoordinateSystem.acPaperSpaceDCS) != (ToCoordSystem == AcCoordinateSystem.acPaperSpaceDCS)
+				&& FromCoordSystem != AcCoordinateSystem.acDisplayDCS && ToCoordSystem != AcCoordinateSystem.acDisplayDCS)
+				throw new ArgumentException("Paper space DCS converts only to or from display DCS.");
 			Array lPoint = (Array)Point;
 			double[] lResult = new double[3];
 			for (int i = 0; i < lPoint.Length && i < 3; i++)

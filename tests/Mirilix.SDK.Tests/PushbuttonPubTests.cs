@@ -63,11 +63,13 @@ namespace Mirilix.SDK.Tests
 		[Fact]
 		public void SetNativeApp_with_an_unknown_application_key_fails_cleanly()
 		{
+			typeof(PushbuttonPub).GetField("msgBox", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			PushbuttonPub pub = new PushbuttonPub();
 			Assert.Equal(pbResult.pbCreateNativeAppPluginFailed, pub.SetNativeApp(m_sKey + "x", new object()));
 			Assert.Null(pub.Plugin);
 			Assert.Null(pub.GUI);
 			Assert.Null(pub.Batch);
+			PushbuttonPub.ShowHelp(null, 1);	// the message boxes are there all the same
 		}
 
 		[Fact]
@@ -81,6 +83,8 @@ namespace Mirilix.SDK.Tests
 			Support.WhileShown(() => pub.GUI.ShowAbout(0, CODE), form => {
 				Button register = Support.Field<Button>(form, "buttonRegister");
 				Label serial = Support.Field<Label>(form, "labelSerialNumber");
+				Assert.Equal("Version History:", Support.Field<Label>(form, "labelHistory").Text);
+				Assert.Equal(new Mirilix.Brewery.Utilities().Version, Support.Field<Label>(form, "labelTitle").Text);
 				Assert.True(register.Enabled);
 				Assert.Equal(unregistered, serial.Text);
 				// Register asks the stand-in again, which refuses again.

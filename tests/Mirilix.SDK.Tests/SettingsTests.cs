@@ -82,9 +82,10 @@ namespace Mirilix.SDK.Tests
 			Media a4Named = new Media("ISO_A4_Z", "iso a4 (210.00 x 297.00 MM)", 210, 297, true);
 			Media a4Long = new Media("ISO_A4_(210.00_x_400.00_MM)", "ISO A4 (210.00 x 400.00 MM)", 210, 400, true);
 			Media a4Wide = new Media("ISO_A4_(297.00_x_210.00_MM)", "ISO A4 (297.00 x 210.00 MM)", 297, 210, true);
-			ArrayList list = new ArrayList { a4Wide, a4Named, custom, a4Long, a4, letter };
+			Media unnamed = new Media("Unnamed", "", 100, 100, true);	// no form name: first
+			ArrayList list = new ArrayList { a4Wide, a4Named, custom, a4Long, unnamed, a4, letter };
 			list.Sort();
-			Assert.Equal(new object[] { letter, custom, a4, a4Named, a4Long, a4Wide }, list.ToArray());
+			Assert.Equal(new object[] { unnamed, letter, custom, a4, a4Named, a4Long, a4Wide }, list.ToArray());
 			Assert.Equal(new[] { MediaUnits.Inches, MediaUnits.Unknown, MediaUnits.Millimeters }, new[] { letter.Units, custom.Units, a4.Units });
 		}
 

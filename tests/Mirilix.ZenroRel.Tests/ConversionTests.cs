@@ -121,6 +121,17 @@ namespace Mirilix.ZenroRel.Tests
 		}
 
 		[Fact]
+		public void AModelPlotOfTheExtentsKeepsTheLinks()
+		{
+			Plugin.GlobalConversionSettings.Set("TransferTextHlinks", "1");
+			Open(ENTITIES.Concat(new[] { "plot Model PlotType acExtents" }).ToArray());
+			PubDoc pub = new PubDoc();
+			Assert.Equal(AddToPubDocResultEnu.pbAddToPubDocSuccessful, Plot(pub, "Model"));
+			Assert.Equal(3, pub.AnnotationCount);	// the text and the block's text, inserted twice
+			File.Delete(pub.GetPsFileName(0));
+		}
+
+		[Fact]
 		public void APaperLayoutsPlotDropsTheLinksWithAWarning()
 		{
 			Plugin.GlobalConversionSettings.Set("TransferDrawingHlinks", "1");

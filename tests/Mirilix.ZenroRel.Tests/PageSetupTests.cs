@@ -37,12 +37,47 @@ namespace Mirilix.ZenroRel.Tests
 			Assert.Equal("ANSI_A_(11.00_x_8.50_Inches) 0", ps.GetString("CanonicalMediaName") + " " + ps.GetString("PlotRotation"));
 		}
 
+		static void ClearMediaList()
+		{
+			typeof(AcadPageSetup).GetField("g_oMediaList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			Registry.CurrentUser.DeleteSubKeyTree(Media.REG_KEY_MEDIA, false);
+		}
+
 		[Fact]
 		public void BuildingTheMediaListLeavesTheModelOnItsOwnPaper()
 		{
-			typeof(AcadPageSetup).GetField("g_oMediaList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			ClearMediaList();
 			AcadNativeDoc doc = Open();
 			Assert.Equal("ANSI_A_(11.00_x_8.50_Inches)", ((AcadDocument)doc.AcadDoc).ModelSpace.Layout.CanonicalMediaName);
+		}
+
+		[Fact]
+		public void WithoutTheDeviceOrADocumentTheMediaListIsTheBuiltInOne()
+		{
+			ClearMediaList();
+			File.Delete(Path.Combine(m_sPc3, "Mirilix PS8 HighRes.pc3"));	// the folder stays, with no device
+			Assert.Equal(28, ((System.Collections.ArrayList)Open().PageSetup.Get("Medias")).Count);
+
+			ClearMediaList();
+			AcadPageSetup ps = new AcadPageSetup();
+			Assert.True(ps.Initialize(null, pbPageSetupTypeEnu.pbGlobalPageSetup));
+			Assert.Equal(28, ((System.Collections.ArrayList)ps.Get("Medias")).Count);
+		}
+
+		[Fact]
+		public void ACustomScaleInMillimetresOnAnInchLayoutGivesThePlotWindowInDrawingUnits()
+		{
+			AcadNativeDoc doc = Open("var CTAB First");
+			AcadPageSetup ps = (AcadPageSetup)doc.PageSetup;
+			ps.Set("PaperUnits", "1");
+			ps.Set("UseStandardScale", "0");
+			ps.Set("ScaleNumer", "1");
+			ps.Set("ScaleDenom", "1");
+			AcadLayout layout = doc.AcadDoc.Layouts.Item("First");
+			Assert.Equal(0, ps.SaveNativePageSetup(IntPtr.Zero, layout, true, false, Plugin.GetAutocadVersion()));
+			object lowerLeft, upperRight;
+			layout.GetWindowToPlot(out lowerLeft, out upperRight);
+			Assert.Equal(431.8, ((double[])upperRight)[0], 1);	// 17 inches of paper at 1 mm a unit
 		}
 
 		[Theory]

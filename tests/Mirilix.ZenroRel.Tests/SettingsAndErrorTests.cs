@@ -33,6 +33,13 @@ namespace Mirilix.ZenroRel.Tests
 			Assert.Equal(0.5, read.GetDouble("LineMergeAlpha"));	// kept in the job options
 		}
 
+		[Fact]
+		public void AGlobalSettingNotInstalledGivesItsDefault()
+		{
+			Registry.LocalMachine.DeleteSubKeyTree(PB_KEY + @"\AutoCAD", false);
+			Assert.Equal("1", AcadConversionSettings.GetGlobalSetting("NoShowAcad2000PlotterMsg", "1"));
+		}
+
 		[Theory]
 		[InlineData("Nowhere", "Mirilix PS8 HighRes.pc3", AddToPubDocResultEnu.pbLayoutNotExist)]
 		[InlineData("First", null, AddToPubDocResultEnu.pbAcadSetPlotterSearchFolderFailed)]	// no plotter folder

@@ -178,6 +178,18 @@ namespace PbMngr5.Tests
 		}
 
 		[Fact]
+		public void LtInstallWithoutCompiledMenusStillMergesItsMenu()
+		{
+			string sSupport = Folder(@"lt/Support");
+			File.WriteAllText(Path.Combine(sSupport, "aclt.mnu"), "original mnu\n");
+			File.WriteAllText(Path.Combine(sSupport, "aclt.mns"), "original mns\n");
+			SetValues(Registry.LocalMachine, @"Software\Autodesk\AutoCAD LT\R8.0\ACLT-1:409", "Location", Folder("lt"), "ProductName", "AutoCAD LT 2002");
+
+			Apply("AutoCAD LT 2002", true);
+			Assert.Equal("original mnu\n[PbPDFLt.mnu]\n", File.ReadAllText(Path.Combine(sSupport, "aclt.mnu")));
+		}
+
+		[Fact]
 		public void OfficeAndSolidWorksRegistration()
 		{
 			SetValues(Registry.LocalMachine, PB_KEY + @"\SolidWorks", "CLSID", "{0000-PB}");

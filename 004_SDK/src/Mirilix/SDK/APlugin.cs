@@ -71,7 +71,8 @@ namespace Mirilix.SDK
 				RegistryKey pPluginKey = Registry.LocalMachine.OpenSubKey(PBPDF_PLUGIN_REG_KEY);
 				if(pPluginKey != null)
 				{
-					pbPlugin = System.Reflection.Assembly.LoadFrom((String) pPluginKey.GetValue(lType));
+					using(pPluginKey)
+						pbPlugin = System.Reflection.Assembly.LoadFrom((String) pPluginKey.GetValue(lType));
 				}
 
 				// Enumerate all classes in the assembly and find the one implementing IPlugin
@@ -90,6 +91,9 @@ namespace Mirilix.SDK
 								break;
 							}
 						}
+						// the first class found is the plugin
+						if(retval != null)
+							break;
 					}
 				}
 				// Initialize the object, this initialization

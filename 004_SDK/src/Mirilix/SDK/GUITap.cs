@@ -66,6 +66,7 @@ namespace Mirilix.SDK
                     }
                     
                 }
+                rk.Close();
 
                 OrderNames.AddRange(KeyOrders.Keys);
                 OrderNames.Sort();
@@ -74,8 +75,8 @@ namespace Mirilix.SDK
                 {
                     try
                     {
-                        RegistryKey rSubKey = (RegistryKey)KeyOrders[OrderName]; 
-                        AddPage((String)rSubKey.GetValue(StringDecoder.Decode("\n;.2")), (String)rSubKey.GetValue(StringDecoder.Decode("\u0014;7?")));
+                        using (RegistryKey rSubKey = (RegistryKey)KeyOrders[OrderName])
+                            AddPage((String)rSubKey.GetValue(StringDecoder.Decode("\n;.2")), (String)rSubKey.GetValue(StringDecoder.Decode("\u0014;7?")));
                     }
                     catch (Exception Ex) { PushbuttonPub.log.Err(null, null, Ex); }
                 }
@@ -328,6 +329,7 @@ namespace Mirilix.SDK
                     var dlgAbout = new AboutDialog();
                     dlgAbout.ProductCode = pRegCode;
                     dlgAbout.ShowDialog(win32Window);
+                    dlgAbout.Dispose();
                 }
                 catch (Exception Ex)
                 {

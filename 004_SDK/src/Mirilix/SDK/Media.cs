@@ -28,7 +28,7 @@ namespace Mirilix.SDK
 			// From Registry
 			try 
 			{
-				RegistryKey key = Registry.CurrentUser.OpenSubKey(REG_KEY_MEDIA + @"\"+pMediaName);
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(REG_KEY_MEDIA + @"\"+pMediaName))
 				if (key != null)
 				{
 					string wName = (string)key.GetValue(StringDecoder.Decode("\u001659;6\u0014;7?"));
@@ -105,7 +105,7 @@ namespace Mirilix.SDK
 				throw new ArgumentException();
 			}
 			Media m = (Media)o;
-			int compare = this.FormName.CompareTo(m.FormName);
+			int compare = string.Compare(this.FormName, m.FormName);
 			if(compare != 0)
 			{
 				return compare;
@@ -126,7 +126,7 @@ namespace Mirilix.SDK
 			{
 				return 1;
 			}
-			return this.MediaName.CompareTo(m.MediaName);
+			return string.Compare(this.MediaName, m.MediaName);
 		}
 
 		#endregion

@@ -108,11 +108,12 @@ namespace Mirilix.SDK
                     mBatchCommandManager = new Mirilix.SDK.Batch.BatchCommandManager(this);
                 }
 
-                msgBox = new Mirilix.Utilities.GUI.BBMsgBox("mMsg.keys", Assembly.GetExecutingAssembly(), Plugin.GetHelpFile(), "PB", log);
+                msgBox = new Mirilix.Utilities.GUI.BBMsgBox("mMsg.keys", Assembly.GetExecutingAssembly(), Plugin == null ? "" : Plugin.GetHelpFile(), "PB", log);
             }
             catch (Exception e)
             {
                 log.Err(null, null, e);
+                result = pbResult.pbCreateNativeAppPluginFailed;
             }
             finally
             {
@@ -149,11 +150,12 @@ namespace Mirilix.SDK
                     mGUITap = new GUITap(mPlugin);
                 }
 
-                msgBox = new Mirilix.Utilities.GUI.BBMsgBox("mMsg.keys", Assembly.GetExecutingAssembly(), Plugin.GetHelpFile(), "PB", log);
+                msgBox = new Mirilix.Utilities.GUI.BBMsgBox("mMsg.keys", Assembly.GetExecutingAssembly(), Plugin == null ? "" : Plugin.GetHelpFile(), "PB", log);
             }
             catch (Exception e)
             {
                 log.Err(null, null, e);
+                result = pbResult.pbCreateNativeAppPluginFailed;
             }
             finally
             {
@@ -240,6 +242,7 @@ namespace Mirilix.SDK
             {
                 RegistryKey key1 = Registry.LocalMachine.OpenSubKey("Software\\Mirilix");
                 string version = (string)key1.GetValue(StringDecoder.Decode("\u000C?()354\u001B\u0019\u001B\u001E"));
+                key1.Close();
                 return version;
             }
             catch (Exception)
@@ -254,6 +257,7 @@ namespace Mirilix.SDK
             {
                 RegistryKey key1 = Registry.LocalMachine.OpenSubKey("Software\\Mirilix");
                 string version = (string)key1.GetValue(StringDecoder.Decode("\u00134).;66\u001C56>?("));
+                key1.Close();
                 return version;
             }
             catch (Exception)
