@@ -934,10 +934,10 @@ namespace Mirilix.ZenroRel
 						// Calculate the paper size minus the margins
 						double curScaleNumer = 0;
 						
-						// GetCustomScale returns the layout's paper units per drawing unit as numerator over
-						// denominator. After division and conversion, curScaleNumer is millimetres
-						// per drawing unit. For example, 1 inch to 48 units gives 25.4 / 48 =
-						// 0.529.
+						// GetCustomScale returns the layout's paper units per drawing unit as
+						// numerator over denominator. After division and conversion, curScaleNumer
+						// is millimetres per drawing unit. For example, 1 inch to 48 units gives
+						// 25.4 / 48 = 0.529.
 						double scaleFactor = 0;
 						
 						// This gives us the scale factor we need
