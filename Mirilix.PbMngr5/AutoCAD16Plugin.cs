@@ -21,7 +21,7 @@ namespace Mirilix.PbMngr5
 			{
 				// The fourth path segment is taken as the version, e.g.
 				// "Software\Autodesk\AutoCAD\R16.2\..." gives "R16.2".
-				string[] pathParts = ((string) pAutoCadKeyPath).Split('\\');
+				string[] pathParts = pAutoCadKeyPath.Split('\\');
 				if (null != pathParts && 3 < pathParts.Length)
 					m_sVersion = pathParts[3];
 				// Any other segment falls back to "R16.0"; if the path has too few parts
@@ -87,13 +87,13 @@ namespace Mirilix.PbMngr5
 		private string GetRoamAppFolderPath()
 		{
 			RegistryKey rkAppsKey = Registry.CurrentUser.OpenSubKey(m_sRegKeyPath);
-			string rkRoamableFolder = "";
+			string sRoamableFolder = "";
 			if (null != rkAppsKey)
 			{
-				rkRoamableFolder = (string) rkAppsKey.GetValue("RoamableRootFolder");
+				sRoamableFolder = (string) rkAppsKey.GetValue("RoamableRootFolder");
 				rkAppsKey.Close();
 			}
-			return rkRoamableFolder;
+			return sRoamableFolder;
 		}
 
 		public override bool AddMenus()
