@@ -12,8 +12,8 @@ namespace Mirilix.PbMngr5
 		/// <summary>
 		/// Constructor
 		/// </summary>
-		public OfficePlugin(string pAutoCADKeyPath)
-			: base(pAutoCADKeyPath)
+		public OfficePlugin(string pOfficeKeyPath)
+			: base(pOfficeKeyPath)
 		{
 			// The constructor calls Init, so the selected state is read from the registry as soon
 			// as the object exists.
