@@ -205,7 +205,7 @@ namespace Mirilix.Tab
 			// up here too. With four entries, SelectedIndex becomes 3. An empty list leaves the
 			// box blank.
 			if (comboBoxRasterImageQuality.Text.Length == 0 && comboBoxRasterImageQuality.Items.Count > 0)
-				comboBoxRasterImageQuality.SelectedIndex = (int)(comboBoxRasterImageQuality.Items.Count - 1);
+				comboBoxRasterImageQuality.SelectedIndex = comboBoxRasterImageQuality.Items.Count - 1;
 			m_bLoading = false;
 		}
 
