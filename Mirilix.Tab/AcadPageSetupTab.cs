@@ -184,7 +184,7 @@ namespace Mirilix.Tab
 
 			EnableScale();
 
-			EnableCBLoadSavedBBPenAssignment();
+			EnablePlotObjectLineweights();
 
 			// Index 2 is Global, which never offers views. Views also need at least one entry in
 			// the list.
@@ -293,11 +293,11 @@ namespace Mirilix.Tab
 			// lineweights.
 			if (comboBoxPenAssignments.SelectedIndex == 0) {
 				checkBoxPlotWithPlotStyles.Checked = false;
-				EnableCBLoadSavedBBPenAssignment();
+				EnablePlotObjectLineweights();
 			}
 		}
 
-		private void EnableCBLoadSavedBBPenAssignment() {
+		private void EnablePlotObjectLineweights() {
 			if (checkBoxPlotWithPlotStyles.Checked) {
 				checkBoxPlotObjectLineweights.Enabled = true;
 			}
@@ -328,14 +328,14 @@ namespace Mirilix.Tab
 			}
 		}
 
-		private void radioButtonPortrait_CheckedChanged(bool pNewValue) {
+		private void SetOrientation(bool pLandscape) {
 			Media m = (Media)comboBoxPaperSize.Items[comboBoxPaperSize.SelectedIndex];
 
 			// Landscape passes true and Portrait passes false. The paper is swapped only when its
 			// shape contradicts the chosen orientation. The swap looks for an entry whose width
 			// and height exactly match the current height and width. If no such entry exists, the
 			// selection stays as it is.
-			if ((pNewValue && (m.Height > m.Width)) || (!pNewValue && (m.Width > m.Height))) {
+			if ((pLandscape && (m.Height > m.Width)) || (!pLandscape && (m.Width > m.Height))) {
 				// Change the combobox selection to the rotated version of the paper
 				foreach (Media media in comboBoxPaperSize.Items) {
 					if ((media.Width == m.Height) && (media.Height == m.Width)) {
@@ -1175,7 +1175,7 @@ namespace Mirilix.Tab
 		}
 
 		private void checkBoxPlotWithPlotStyles_Click(object sender, System.EventArgs e) {
-			EnableCBLoadSavedBBPenAssignment();
+			EnablePlotObjectLineweights();
 		}
 
 		private void comboBoxPenAssignments_SelectedIndexChanged(object sender, System.EventArgs e) {
@@ -1211,11 +1211,11 @@ namespace Mirilix.Tab
 		}
 
 		private void radioButtonLandscape_Click(object sender, System.EventArgs e) {
-			radioButtonPortrait_CheckedChanged(true);
+			SetOrientation(true);
 		}
 
 		private void radioButtonPortrait_Click(object sender, System.EventArgs e) {
-			radioButtonPortrait_CheckedChanged(false);
+			SetOrientation(false);
 		}
 
 		private void comboBoxUnits_SelectedIndexChanged(object sender, System.EventArgs e) {
@@ -1249,8 +1249,8 @@ namespace Mirilix.Tab
 			try{
 				// Anything that does not parse as a number under the current culture becomes "0",
 				// so later parsing of this box has a value to work with.
-				double num = Convert.ToDouble(tb.Text);
-				tb.Text = num.ToString();
+				double value = Convert.ToDouble(tb.Text);
+				tb.Text = value.ToString();
 			}
 			catch(System.Exception) {
 				// No matter what happens, big error, just set the value to zero and go
