@@ -11,10 +11,10 @@ namespace Mirilix.Tab
 		private string m_Name;
 		private BookmarkType m_Type;
 		private int m_Page;
-		private double x0;
-		private double x1;
-		private double y0;
-		private double y1;
+		private double m_X1;
+		private double m_X2;
+		private double m_Y1;
+		private double m_Y2;
 		private string m_Layout;
 		private string m_File;
 		private string m_URL;
@@ -27,7 +27,7 @@ namespace Mirilix.Tab
 			m_Title = Title;
 			m_Type = Type;
 			m_Page = Page;
-			x0 = x1 = y0 = y1 = 0;
+			m_X1 = m_X2 = m_Y1 = m_Y2 = 0;
 			m_Layout = "";
 			m_File = "";
 			m_URL = "";
@@ -40,7 +40,7 @@ namespace Mirilix.Tab
 			m_Title = "";
 			m_Type = BookmarkType.JumpToPage;
 			m_Page = 1;
-			x0 = x1 = y0 = y1 = 0;
+			m_X1 = m_X2 = m_Y1 = m_Y2 = 0;
 			m_Layout = "";
 			m_File = "";
 			m_URL = "";
@@ -113,44 +113,44 @@ namespace Mirilix.Tab
 		{
 			get
 			{
-				return x0;
+				return m_X1;
 			}
 			set
 			{
-				x0 = value;
+				m_X1 = value;
 			}
 		}
 		public double X2
 		{
 			get
 			{
-				return x1;
+				return m_X2;
 			}
 			set
 			{
-				x1 = value;
+				m_X2 = value;
 			}
 		}
 		public double Y1
 		{
 			get
 			{
-				return y0;
+				return m_Y1;
 			}
 			set
 			{
-				y0 = value;
+				m_Y1 = value;
 			}
 		}
 		public double Y2
 		{
 			get
 			{
-				return y1;
+				return m_Y2;
 			}
 			set
 			{
-				y1 = value;
+				m_Y2 = value;
 			}
 		}
 		public string Layout
@@ -288,13 +288,13 @@ namespace Mirilix.Tab
 						this.NodeFont = new System.Drawing.Font("Arial", 7.8F, System.Drawing.FontStyle.Regular);
 						break;
 					case 1:
-						this.NodeFont = new System.Drawing.Font("Arial", (float)7.8F, FontStyle.Italic);
+						this.NodeFont = new System.Drawing.Font("Arial", 7.8F, FontStyle.Italic);
 						break;
 					case 2:
-						this.NodeFont = new System.Drawing.Font("Arial", (float)7.8F, FontStyle.Bold);
+						this.NodeFont = new System.Drawing.Font("Arial", 7.8F, FontStyle.Bold);
 						break;
 					case 3:
-						this.NodeFont = new System.Drawing.Font("Arial", (float)7.8F, FontStyle.Italic | FontStyle.Bold);
+						this.NodeFont = new System.Drawing.Font("Arial", 7.8F, FontStyle.Italic | FontStyle.Bold);
 						break;
 					default:
 						return;
