@@ -67,10 +67,10 @@ namespace Mirilix.Tab {
 
 			// Normalises all four coordinate boxes through the same path as leaving a box, so the
 			// dialog opens with formatted values.
-			textBoxY2_Leave(textBoxX1);
-			textBoxY2_Leave(textBoxY1);
-			textBoxY2_Leave(textBoxX2);
-			textBoxY2_Leave(textBoxY2);
+			textBox_Leave(textBoxX1);
+			textBox_Leave(textBoxY1);
+			textBox_Leave(textBoxX2);
+			textBox_Leave(textBoxY2);
 
 			// Captions are loaded last and replace the designer defaults. If a lookup throws, the
 			// error is logged and the remaining captions keep their defaults.
@@ -236,7 +236,7 @@ namespace Mirilix.Tab {
 			this.textBoxY2.TabIndex = 10;
 			this.textBoxY2.Text = "";
 			this.textBoxY2.KeyPress += new KeyPressEventHandler(textBox_KeyPress);
-			this.textBoxY2.Leave += new EventHandler(textBoxY2_Leave);
+			this.textBoxY2.Leave += new EventHandler(textBox_Leave);
 			// 
 			// textBoxX2
 			// 
@@ -246,7 +246,7 @@ namespace Mirilix.Tab {
 			this.textBoxX2.TabIndex = 9;
 			this.textBoxX2.Text = "";
 			this.textBoxX2.KeyPress += new KeyPressEventHandler(textBox_KeyPress);
-			this.textBoxX2.Leave += new EventHandler(textBoxY2_Leave);
+			this.textBoxX2.Leave += new EventHandler(textBox_Leave);
 			// 
 			// textBoxY1
 			// 
@@ -256,7 +256,7 @@ namespace Mirilix.Tab {
 			this.textBoxY1.TabIndex = 8;
 			this.textBoxY1.Text = "";
 			this.textBoxY1.KeyPress += new KeyPressEventHandler(textBox_KeyPress);
-			this.textBoxY1.Leave += new EventHandler(textBoxY2_Leave);
+			this.textBoxY1.Leave += new EventHandler(textBox_Leave);
 			// 
 			// textBoxX1
 			// 
@@ -266,7 +266,7 @@ namespace Mirilix.Tab {
 			this.textBoxX1.TabIndex = 7;
 			this.textBoxX1.Text = "";
 			this.textBoxX1.KeyPress += new KeyPressEventHandler(textBox_KeyPress);
-			this.textBoxX1.Leave += new EventHandler(textBoxY2_Leave);
+			this.textBoxX1.Leave += new EventHandler(textBox_Leave);
 			// 
 			// comboBoxLayout
 			// 
@@ -400,20 +400,20 @@ namespace Mirilix.Tab {
 
 			// The values are copied into digSig only after the checks pass. A failed check leaves
 			// the object untouched.
-			buttonGetRect_Click();
+			WriteDigSig();
 			this.DialogResult = DialogResult.OK;
 		}
 
 		private void buttonGetRect_Click(object sender, System.EventArgs e)
 		{
-			buttonGetRect_Click();
+			WriteDigSig();
 		}
 
 		/// <summary>
 		/// Writes the form back into digSig. double.Parse throws on text that is not a number, so
 		/// the coordinate boxes must already be normalised.
 		/// </summary>
-		private void buttonGetRect_Click()
+		private void WriteDigSig()
 		{
 			digSig.Name = textBoxTitle.Text;
 			digSig.Description = textBoxDescription.Text;
@@ -444,27 +444,26 @@ namespace Mirilix.Tab {
 			}
 		}
 
-		private void textBoxY2_Leave(object sender, System.EventArgs e)
+		private void textBox_Leave(object sender, System.EventArgs e)
 		{
-			TextBox textBox = (TextBox)sender;
-			textBoxY2_Leave(textBox);
+			textBox_Leave((TextBox)sender);
 		}
 
 		private void buttonHelp_Click(object sender, System.EventArgs e)
 		{
-			PushbuttonPub.ShowHelp(this, 0x31); // '49'
+			PushbuttonPub.ShowHelp(this, 49);
 		}
 
 		/// <summary>
 		/// Parses the box back to a number and writes it out again, then formats it in units. Text
 		/// that does not parse becomes "0", so an edited coordinate box is never left empty.
 		/// </summary>
-		private void textBoxY2_Leave(TextBox textBox)
+		private void textBox_Leave(TextBox textBox)
 		{
 			try
 			{
-				double val = double.Parse(textBox.Text);
-				textBox.Text = val.ToString();
+				double value = double.Parse(textBox.Text);
+				textBox.Text = value.ToString();
 			}
 			catch (Exception)
 			{
