@@ -58,7 +58,7 @@ namespace Mirilix.SDK
 		/// </summary>
 		private WinWrapper					m_hPluginHwnd;
 
-		internal static APlugin LoadPlugin(string lType, object pNativeApp, bool pForceNative)
+		internal static APlugin LoadPlugin(string pAppKey, object pNativeApp, bool pForceNative)
 		{
 			APlugin retval = null;
 
@@ -72,7 +72,7 @@ namespace Mirilix.SDK
 				if(pPluginKey != null)
 				{
 					using(pPluginKey)
-						pbPlugin = System.Reflection.Assembly.LoadFrom((String) pPluginKey.GetValue(lType));
+						pbPlugin = System.Reflection.Assembly.LoadFrom((String) pPluginKey.GetValue(pAppKey));
 				}
 
 				// Enumerate all classes in the assembly and find the one implementing IPlugin
@@ -82,8 +82,7 @@ namespace Mirilix.SDK
 					{
 						foreach (Type pInterface in ty.GetInterfaces())
 						{
-							Type IPluginType = typeof(IPlugin);
-							if (pInterface == IPluginType)
+							if (pInterface == typeof(IPlugin))
 							{
 								// Now, we have loaded a DLL that contains a class that 
 								// implements our interface.  Create an instance of this class.
@@ -110,8 +109,7 @@ namespace Mirilix.SDK
 			}
 			finally
 			{
-				bool Created = (retval != null);
-				PushbuttonPub.log.End(Created.ToString());
+				PushbuttonPub.log.End((retval != null).ToString());
 			}
 
 			return retval;
@@ -218,8 +216,7 @@ namespace Mirilix.SDK
 		public ANativeDoc GetDoc(ref object Doc)
 		{
 			// For every native implementation this code must be replaced
-			ANativeDoc retVal = null;
-			return retVal;
+			return null;
 		}
 
 		/*API*/
@@ -239,8 +236,7 @@ namespace Mirilix.SDK
 				{
 					foreach (ANativeDoc nativeDoc in m_oNativeDocs)
 					{
-						string NativeDocFullName = nativeDoc.FullName;
-						if (NativeDocFullName == pFileName)
+						if (nativeDoc.FullName == pFileName)
 							return nativeDoc;
 					}
 				}
@@ -372,7 +368,7 @@ namespace Mirilix.SDK
 				{
 					// Excute batch, if Activity failed, user has to be offered
 					// to correct information.
-					if( DlgPbPublish.ExecBatch(pHwnd, 1))
+					if( DlgPbPublish.ExecBatch(pHwnd, (int)epbPluginMode.BATCH))
 					{
 						// Batch applied 
 						bool bPublished = false;
