@@ -86,7 +86,7 @@ namespace Mirilix.SDK
 					item.ColorDepths = new ArrayList();
 					
 					// Prepare SupportedColorDepth STL for every single filetype
-					for(int colordepth = 4; colordepth >= 0; colordepth -- )
+					for(int colordepth = (int)pbColorDepthEnu.c24BitColor; colordepth >= 0; colordepth -- )
 					{
 						if( converter.IsColorDepthAvail(ftype, (Mirilix.Brewery.pbColorDepthEnu) colordepth ))
 						{
