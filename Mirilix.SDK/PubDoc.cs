@@ -70,7 +70,7 @@ namespace Mirilix.SDK
             try
             {
                 PushbuttonPub.log.Begin (StringDecoder.Decode(""));
-                ret = (int)this._EXT.AddPsFileEx (pFileName, pJobOptions.GetBrewOptions(), (Brewery.pbPsFileTypeEnu)pSpecialType);
+                ret = this._EXT.AddPsFileEx (pFileName, pJobOptions.GetBrewOptions(), (Brewery.pbPsFileTypeEnu)pSpecialType);
             }
             finally
             {
