@@ -240,9 +240,9 @@ namespace Mirilix.SDK
         {
             try
             {
-                RegistryKey key1 = Registry.LocalMachine.OpenSubKey("Software\\Mirilix");
-                string version = (string)key1.GetValue(StringDecoder.Decode("\u000C?()354\u001B\u0019\u001B\u001E"));
-                key1.Close();
+                RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Mirilix");
+                string version = (string)key.GetValue(StringDecoder.Decode("\u000C?()354\u001B\u0019\u001B\u001E"));
+                key.Close();
                 return version;
             }
             catch (Exception)
@@ -255,10 +255,10 @@ namespace Mirilix.SDK
         {
             try
             {
-                RegistryKey key1 = Registry.LocalMachine.OpenSubKey("Software\\Mirilix");
-                string version = (string)key1.GetValue(StringDecoder.Decode("\u00134).;66\u001C56>?("));
-                key1.Close();
-                return version;
+                RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Mirilix");
+                string folder = (string)key.GetValue(StringDecoder.Decode("\u00134).;66\u001C56>?("));
+                key.Close();
+                return folder;
             }
             catch (Exception)
             {
