@@ -193,7 +193,7 @@ namespace Mirilix.SDK
             }
         }
 		//----------------------------------------------------------------------
-		private void AddPage(PubDoc pPubDoc, string pGuid)
+		private void AddPage(PubDoc pPubDoc, string pSheetName)
 		{
 			try
 			{
@@ -203,7 +203,7 @@ namespace Mirilix.SDK
                     try
                     {
                         oTabin.LoadSettings();
-                        oTabin.OnAddPage(pPubDoc, pGuid);
+                        oTabin.OnAddPage(pPubDoc, pSheetName);
                     }
                     catch (Exception ex)
                     {
