@@ -154,7 +154,7 @@ internal class TabsDialog: Form
 		helpButton.Size						= new System.Drawing.Size(82, 28);
 		helpButton.TabIndex					= 4; 
 		helpButton.Text						= StringDecoder.Decode("\u0012?6*");
-		helpButton.Click                    += new System.EventHandler(this.btnHelp_Click2);
+		helpButton.Click                    += new System.EventHandler(this.btnHelp_Click);
 		//
 		// TabsDialog
 		//
@@ -214,7 +214,7 @@ internal class TabsDialog: Form
 		TabControl_SelectedIndexChanged();
 	}
 	//----------------------------------------------------------------------
-	private void btnHelp_Click2(object sender, System.EventArgs e)
+	private void btnHelp_Click(object sender, System.EventArgs e)
 	{
 		try
 		{
@@ -267,7 +267,7 @@ internal class SingleTabDialog : Form
 		//--------------------------------------------------------
 	}
 	//----------------------------------------------------------------------
-	public void ShowTab(ATabin Tabin, bool pInitPt, double p1, double p2, double p3, double p4)
+	public void ShowTab(ATabin Tabin, bool pInitPt, double x1, double y1, double x2, double y2)
 	{
 		Tabin.Location = new System.Drawing.Point(0, 0);
 		Tabin.Width = 720;
@@ -285,7 +285,7 @@ internal class SingleTabDialog : Form
 		cancelButton.Click += new EventHandler(Tabin.OnCancel);
 		helpButton.Click += new EventHandler(Tabin.OnHelp);
 		Load += new EventHandler(Tabin.OnLoad);
-		Tabin.OnLoadOperations(pInitPt, p1, p2, p3, p4);
+		Tabin.OnLoadOperations(pInitPt, x1, y1, x2, y2);
 		Tabin.Visible = true;
 	}
 	//----------------------------------------------------------------------
