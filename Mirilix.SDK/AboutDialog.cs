@@ -231,10 +231,8 @@ class AboutDialog : Form
   private String GetUtilitiesVersion()
   {
     // use utility object to read the assembly version number
-    String version = "";
     Mirilix.Brewery.Utilities u = new Mirilix.Brewery.Utilities();
-    version = u.Version;
-    return version;
+    return u.Version;
   }
 
   // Open in-process dialog and update serial number
