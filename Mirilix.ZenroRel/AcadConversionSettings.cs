@@ -107,7 +107,7 @@ namespace Mirilix.ZenroRel
 					m_key.Close();
 				}
 
-				string path = (string)base.GetString("BrewRegPath");
+				string path = base.GetString("BrewRegPath");
 				m_key = Registry.CurrentUser.CreateSubKey(path);
 				if (m_key != null)
 				{
@@ -132,9 +132,9 @@ namespace Mirilix.ZenroRel
 
 				m_oJobOpts.Save();
 			}
-			catch (Exception exCircuit)
+			catch (Exception e)
 			{
-				Mirilix.SDK.PushbuttonPub.log.Err(null, null, exCircuit);
+				Mirilix.SDK.PushbuttonPub.log.Err(null, null, e);
 				// Any failure gives -1, including one partway through, after some registry values
 				// have already been written.
 				ret = -1;
@@ -156,9 +156,9 @@ namespace Mirilix.ZenroRel
 
 				RestoreSettings();
 			}
-			catch (Exception exCircuit)
+			catch (Exception e)
 			{
-				Mirilix.SDK.PushbuttonPub.log.Err(null, null, exCircuit);
+				Mirilix.SDK.PushbuttonPub.log.Err(null, null, e);
 			}
 			finally
 			{
@@ -193,7 +193,7 @@ namespace Mirilix.ZenroRel
 			
 			// BrewRegPath is read from the settings that Initialize just loaded, so this second
 			// key is only known after the first group has been mirrored in.
-			string path = (string)GetString("BrewRegPath");
+			string path = GetString("BrewRegPath");
 			m_key = Registry.CurrentUser.CreateSubKey(path);
 			if (m_key != null)
 			{
