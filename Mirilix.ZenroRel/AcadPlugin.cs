@@ -141,9 +141,9 @@ namespace Mirilix.ZenroRel
     [DispId(3)]
     public override bool ConvertToPDF(int pHwnd, int pRegCode)
     {
-      bool pOpenInViewer = (bool)m_oGlobalConversionSettings.GetBool("OpenInViewer");
-      bool pPromtFileName = (bool)m_oGlobalConversionSettings.GetBool("PromptForFileName");
-      bool pDeletePsFile = (bool)m_oGlobalConversionSettings.GetBool("DeleteTargetPs");
+      bool pOpenInViewer = m_oGlobalConversionSettings.GetBool("OpenInViewer");
+      bool pPromtFileName = m_oGlobalConversionSettings.GetBool("PromptForFileName");
+      bool pDeletePsFile = m_oGlobalConversionSettings.GetBool("DeleteTargetPs");
 
       return ConvertToPDF(pHwnd, pRegCode, null, null,
         pPromtFileName, pOpenInViewer, pDeletePsFile);
@@ -176,7 +176,7 @@ namespace Mirilix.ZenroRel
           {
             // this handles the case where the EXE was just opened
             AcadNativeDoc       lDoc = (AcadNativeDoc)GetActiveDoc();
-            AcadDocument        lActiveDoc = (AcadDocument)lDoc.AcadDoc;
+            AcadDocument        lActiveDoc = lDoc.AcadDoc;
 
             // set background plotting off before plot.
             try
@@ -196,7 +196,7 @@ namespace Mirilix.ZenroRel
 
             // Plotting all views with none defined would produce an empty PDF, so the run stops
             // here.
-            if(((int)m_oGlobalConversionSettings.GetInt("WhatToPlot")) == 2 && lActiveDoc.Views.Count == 0)
+            if(m_oGlobalConversionSettings.GetInt("WhatToPlot") == 2 && lActiveDoc.Views.Count == 0)
             {
               log.Err(null, "Can not plot all views, Active Document view count is zero.", null);
               MsgBox("MSG_ERR_PLOT_ALL_VIEWS_FAILED");
@@ -204,8 +204,8 @@ namespace Mirilix.ZenroRel
             }
                 
             string lAppendLayoutName = "";
-            if (((int)m_oGlobalConversionSettings.GetInt("WhatToPlot")) == 0 &&
-              (bool)m_oGlobalConversionSettings.GetBool("AppendLayoutName"))
+            if (m_oGlobalConversionSettings.GetInt("WhatToPlot") == 0 &&
+              m_oGlobalConversionSettings.GetBool("AppendLayoutName"))
             {
               // Only when one layout is plotted is its name added to the file name; backslashes
               // are replaced so the name cannot form a subfolder.
@@ -223,9 +223,9 @@ namespace Mirilix.ZenroRel
             {
               lPdfFileName = pOutputPath + "\\" + Path.GetFileNameWithoutExtension(lPdfFileName) + ".pdf"; 
             }
-            else if(((bool)m_oGlobalConversionSettings.GetBool("UseLastPDFFolder")))
+            else if(m_oGlobalConversionSettings.GetBool("UseLastPDFFolder"))
             {
-              string lLastPDFFolder = (string)m_oGlobalConversionSettings.GetString("LastPDFFolder");
+              string lLastPDFFolder = m_oGlobalConversionSettings.GetString("LastPDFFolder");
 
               if(lLastPDFFolder.Length > 0)
               {
@@ -293,7 +293,7 @@ namespace Mirilix.ZenroRel
             // save active layout
             AcadLayout lActiveLayout = lActiveDoc.ActiveLayout;
 
-            bool lPlotAll = (((int)m_oGlobalConversionSettings.GetInt("WhatToPlot")) == 2);
+            bool lPlotAll = (m_oGlobalConversionSettings.GetInt("WhatToPlot") == 2);
 
             long lFilePages = 0;
             
@@ -348,10 +348,10 @@ namespace Mirilix.ZenroRel
 
             lPubDoc.AddCustomInfo("Creator", "Mirilix Pushbutton Plus " + Version());
 
-            if ((bool)m_oGlobalConversionSettings.GetBool("LineMergeOn"))
+            if (m_oGlobalConversionSettings.GetBool("LineMergeOn"))
             {
-              string lBlendMode = (string)m_oGlobalConversionSettings.GetString("LineMergeBlendMode");
-              string lAlpha = (string)m_oGlobalConversionSettings.GetString("LineMergeAlpha");
+              string lBlendMode = m_oGlobalConversionSettings.GetString("LineMergeBlendMode");
+              string lAlpha = m_oGlobalConversionSettings.GetString("LineMergeAlpha");
               
               try
               {
@@ -437,8 +437,8 @@ namespace Mirilix.ZenroRel
       string sVersion = "No Version";
       try
       {
-        Assembly ly = Assembly.GetExecutingAssembly();
-        sVersion = ly.GetName().Version.ToString();
+        Assembly assembly = Assembly.GetExecutingAssembly();
+        sVersion = assembly.GetName().Version.ToString();
       }
       catch(Exception e)
       {
@@ -496,7 +496,7 @@ namespace Mirilix.ZenroRel
       // A sub active document, when set, overrides whatever the application reports as active.
       if(m_oSubActiveDoc != null)
       {
-        return (ANativeDoc)m_oSubActiveDoc;
+        return m_oSubActiveDoc;
       }
 
       ANativeDoc d = null;
@@ -514,7 +514,7 @@ namespace Mirilix.ZenroRel
           // another drawing.
           if(AcadNativeDoc.InternalActiveAcadNativeDoc != null)
           {
-            d = (ANativeDoc)AcadNativeDoc.InternalActiveAcadNativeDoc;
+            d = AcadNativeDoc.InternalActiveAcadNativeDoc;
             AcadNativeDoc.InternalActiveAcadNativeDoc = null;
           }
           else
@@ -665,32 +665,32 @@ namespace Mirilix.ZenroRel
     {
       ArrayList list = new ArrayList();
 
-      int whatToDo = (int)m_oGlobalConversionSettings.GetInt("WhatToPlot");
+      int whatToDo = m_oGlobalConversionSettings.GetInt("WhatToPlot");
       if(whatToDo == 0)
       {
         list.Add(pDoc.ActiveLayout.Name);
       }
       else if(whatToDo == 1)
       {
-        bool includeModel = (bool)m_oGlobalConversionSettings.GetBool("IncludeModel");
+        bool includeModel = m_oGlobalConversionSettings.GetBool("IncludeModel");
         // The array holds one slot per tab; when model space is excluded it is one shorter and
         // every tab order shifts down by one. Example: Model plus 3 layouts with IncludeModel
         // false gives 3 slots, and tab orders 1..3 land at indexes 0..2.
-        string[] aa = new string[pDoc.Layouts.Count  + (includeModel ? 0 : -1)];
+        string[] layoutNames = new string[pDoc.Layouts.Count  + (includeModel ? 0 : -1)];
 
         foreach(AcadLayout lay in pDoc.Layouts)
         {
-          int to = lay.TabOrder;
-          if(to != 0 || includeModel)
+          int tabOrder = lay.TabOrder;
+          if(tabOrder != 0 || includeModel)
           {
             // Each layout is placed by its tab order, so the list follows the tab sequence rather
             // than the collection's order; model space has tab order 0 and is skipped here unless
             // it is included.
-            aa[to + (includeModel ? 0 : -1)] = lay.Name;
+            layoutNames[tabOrder + (includeModel ? 0 : -1)] = lay.Name;
           }
         }
 
-        list.AddRange(aa);
+        list.AddRange(layoutNames);
       }
       else if(whatToDo == 2)
       {
@@ -706,7 +706,7 @@ namespace Mirilix.ZenroRel
     internal bool HasPostScriptDrivers()
     {
       string[] lPathList;
-      lPathList = ((string)m_oAcadApp.Preferences.Files.DriversPath).Split(new char[1]{';'});   
+      lPathList = m_oAcadApp.Preferences.Files.DriversPath.Split(new char[1]{';'});   
 
       foreach(string lPath in lPathList)
       {
@@ -737,10 +737,8 @@ namespace Mirilix.ZenroRel
         // Only the first punctuation mark becomes a decimal separator; later ones are dropped, so
         // "16.2s (LMS Tech)" filters to "16.2" in a culture that uses a dot.
         bool lFirstDot = true;
-        char c;
-        foreach(char cn in lVer)
+        foreach(char c in lVer)
         {
-          c = cn;
           if (Char.IsDigit(c))
             lFilter.Append(c);
           else if (Char.IsPunctuation(c))
@@ -812,8 +810,7 @@ namespace Mirilix.ZenroRel
 	    }
 	    catch (Exception e)
 	    {
-        string msg = "ZenroRel.AcadPlugin.GetCurVerPath()";
-        log.Err(msg, null, e); 
+        log.Err("ZenroRel.AcadPlugin.GetCurVerPath()", null, e); 
 	    }
 
       return s_sCurVerPath;
@@ -938,7 +935,7 @@ namespace Mirilix.ZenroRel
         string lPmpAcadPath = "";
         try
         {
-          lPmpAcadPath = ((string)m_oAcadApp.Preferences.Files.PrinterDescPath) + "\\Mirilix.pmp";  
+          lPmpAcadPath = m_oAcadApp.Preferences.Files.PrinterDescPath + "\\Mirilix.pmp";  
         }
         catch (Exception e2)
         {
@@ -1114,7 +1111,7 @@ namespace Mirilix.ZenroRel
       double lAutocadVer = GetAutocadVersion();    
       int lRes;
       // LineQuality 0 selects the 1200 resolution files, anything else the 600 ones.
-      if ((int)m_oGlobalConversionSettings.GetInt("LineQuality") == 0)
+      if (m_oGlobalConversionSettings.GetInt("LineQuality") == 0)
         lRes = 1200;
       else
         lRes = 600;
