@@ -221,15 +221,15 @@ namespace Mirilix.ZenroRel {
 								// cleared in the finally block, so code reached through Open can
 								// find this instance even when it runs on another thread.
 								AcadNativeDoc.InternalActiveAcadNativeDoc = this;
-								AcadDocument run = Acad.Application.Documents.Open(pFileName,false,Missing.Value);
+								AcadDocument openedDoc = Acad.Application.Documents.Open(pFileName,false,Missing.Value);
 
 								// Initialize runs only on the first open; the open succeeds
 								// only if a document came back and is initialised.
-								if (Inilized==false && run!=null) {
-										success = Initialize(run);
+								if (Inilized==false && openedDoc!=null) {
+										success = Initialize(openedDoc);
 								}
 								bClosed = false;
-								success = (run!=null && Inilized);
+								success = (openedDoc!=null && Inilized);
 						}
 						catch(Exception Err) {
 								pbPub.log.Err(null, "Exception Opening AutoCad drawing!", Err);
@@ -318,11 +318,11 @@ namespace Mirilix.ZenroRel {
 																// See which space it was last active in.
 																DocObject.ActiveSpace = AcActiveSpace.acPaperSpace;
 														}
-														 AcLayout = (AcadLayout)DocObject.Layouts.Item(DocObject.ActiveLayout.Name);
+														 AcLayout = DocObject.Layouts.Item(DocObject.ActiveLayout.Name);
 														DocObject.ActiveLayout = AcLayout;
 												}
 												else {
-														AcLayout = (AcadLayout)DocObject.Layouts.Item(pSheetName);
+														AcLayout = DocObject.Layouts.Item(pSheetName);
 														DocObject.ActiveLayout = AcLayout;
 												}
 
@@ -336,7 +336,7 @@ namespace Mirilix.ZenroRel {
 												// When plotting by view, pSheetName holds a view
 												// name rather than a layout name, and the view is
 												// always plotted from the Model layout.
-												AcLayout = (AcadLayout)DocObject.Layouts.Item("Model");
+												AcLayout = DocObject.Layouts.Item("Model");
 												DocObject.ActiveLayout = AcLayout;
 										}
 
@@ -742,7 +742,7 @@ namespace Mirilix.ZenroRel {
 														DocObject.ActiveSpace = AcActiveSpace.acPaperSpace;
 												}
 												else {
-														DocObject.ActiveLayout = (AcadLayout)DocObject.Layouts.Item(value);
+														DocObject.ActiveLayout = DocObject.Layouts.Item(value);
 												}
 
 										}
@@ -967,21 +967,21 @@ namespace Mirilix.ZenroRel {
 										object Type=null;
 										object Parms=null;
 										string Key = "BBSI_"+pKey;
-										ArrayList x = null;
+										ArrayList values = null;
 
 										// Lookups use the "BBSI_" prefix, matching SetNativeData.
 										AcadDoc.Dictionaries.GetXData(Key, out Type, out Parms);
 
 										if (Parms!=null) {
-												x = new ArrayList((Array)Parms);
+												values = new ArrayList((Array)Parms);
 
-												if (x.Count>0) {
+												if (values.Count>0) {
 														// Element 0 is the 1001 application-name entry,
 														// which is dropped so that only the stored strings
 														// are returned.
-														x.RemoveAt(0);
+														values.RemoveAt(0);
 												}
-												return (string[])x.ToArray(typeof(string));
+												return (string[])values.ToArray(typeof(string));
 										}
 								}
 						}
@@ -1054,12 +1054,12 @@ namespace Mirilix.ZenroRel {
 						// and an offset of 28.35, a DCS x of 100 maps to 78.35 points.
 						if (this.bTransformSetup) {
 								double[] p = new double[3]; // px,py,pz in WCS
-								double[] wcs = null; // px, py, pz in DCS
+								double[] dcs = null; // px, py, pz in DCS
 								p[0] = pXpos;
 								p[1] = pYpos;
-								wcs = (double[])DocObject.Utility.TranslateCoordinates((object)p, AcCoordinateSystem.acWorld, AcCoordinateSystem.acDisplayDCS, 0, null);
-								pX = wcs[0]*mGlobalScale + mXOffset;
-								pY = wcs[1]*mGlobalScale + mYOffset;
+								dcs = (double[])DocObject.Utility.TranslateCoordinates(p, AcCoordinateSystem.acWorld, AcCoordinateSystem.acDisplayDCS, 0, null);
+								pX = dcs[0]*mGlobalScale + mXOffset;
+								pY = dcs[1]*mGlobalScale + mYOffset;
 								return true;
 						}
 						
