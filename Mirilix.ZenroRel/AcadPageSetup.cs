@@ -163,10 +163,10 @@ namespace Mirilix.ZenroRel
 			{
 				// Only element 0 of "PltSel" is used. "0" means native and "2" means global; any
 				// other value means embedded.
-				String[] oPltSel = (String[])pAcadNativeDoc.GetNativeData("PltSel");
+				String[] oPltSel = pAcadNativeDoc.GetNativeData("PltSel");
 				if(oPltSel != null)
 				{	
-					String strNativeData = (String)oPltSel[0];
+					String strNativeData = oPltSel[0];
 					Set(USE_PAGE_SETUP, strNativeData);					
 						
 					if(strNativeData == "0")
@@ -374,7 +374,7 @@ namespace Mirilix.ZenroRel
 		{
 			try 
 			{	
-				string[] oPltSel = (String[])pNativeDoc.GetNativeData("Plots");
+				string[] oPltSel = pNativeDoc.GetNativeData("Plots");
 				// Element layout, as written by SaveCustomPageSetup: 1 is the media name, 2 and 3
 				// are width and height, 4 to 26 are the other settings, and 0 and 27 are not read.
 				// Shorter data falls back to the layout's settings.
@@ -766,16 +766,16 @@ namespace Mirilix.ZenroRel
 				layout.PlotViewportBorders = GetBool(PLOT_VIEWPORT_BORDERS);
 						
 				// Both a silent run and a reset suppress the style sheet dialog.
-				if(!ShowStyleSheetSelection(pHwnd, layout, pSilent ? true : pReset))
+				if(!ShowStyleSheetSelection(pHwnd, layout, pSilent || pReset))
 				{
-					return -2;
+					return PS_SaveNativePageSetup.USER_CANCELED;
 				}
 
 				// The device must be set before the media name, because the canonical names
 				// available depend on the device.
 				if(!SetPaperSize(layout, version))
 				{
-					return -4;
+					return PS_SaveNativePageSetup.NO_PLOTTERS;
 				}
 
 				if(pReset)
@@ -789,7 +789,7 @@ namespace Mirilix.ZenroRel
 						layout.PlotRotation = (AcPlotRotation)GetInt(PLOT_ROTATION);
 						if(!SetLayoutMediaName(layout, GetString(CANONICAL_MEDIA_NAME)))
 						{
-							return -5;
+							return PS_SaveNativePageSetup.MEDIANAMENOTFOUND;
 						}
 					}
 				}
@@ -798,7 +798,7 @@ namespace Mirilix.ZenroRel
 					layout.PlotRotation = (AcPlotRotation)GetInt(PLOT_ROTATION);
 					if(!SetLayoutMediaName(layout, GetString(CANONICAL_MEDIA_NAME)))
 					{
-						return -5;
+						return PS_SaveNativePageSetup.MEDIANAMENOTFOUND;
 					}
 				}
 						
@@ -826,12 +826,12 @@ namespace Mirilix.ZenroRel
 						}
 						catch(System.Exception)
 						{
-							return -6;
+							return PS_SaveNativePageSetup.MEDIANAMENOTLAYOUT;
 						}
 					}
 					else
 					{
-						return -7;
+						return PS_SaveNativePageSetup.MEDIANAMENOTVIEW;
 					}
 				}
 				AcPlotType type = (AcPlotType)GetInt(PLOT_TYPE);
@@ -871,11 +871,11 @@ namespace Mirilix.ZenroRel
 					// PAPER_UNITS compares here as 0 for inches and 1 for millimetres. The
 					// numerator is in paper units, so it is converted to the layout's units. For
 					// example, 1 mm against an inch layout gives 1 / 25.4 = 0.03937.
-					if(layout.PaperUnits == AcPlotPaperUnits.acInches && GetInt(PAPER_UNITS) == 1)
+					if(layout.PaperUnits == AcPlotPaperUnits.acInches && GetInt(PAPER_UNITS) == (int)AcPlotPaperUnits.acMillimeters)
 					{
 						num /= 25.4;
 					}
-					else if(layout.PaperUnits == AcPlotPaperUnits.acMillimeters && GetInt(PAPER_UNITS) == 0)
+					else if(layout.PaperUnits == AcPlotPaperUnits.acMillimeters && GetInt(PAPER_UNITS) == (int)AcPlotPaperUnits.acInches)
 					{				
 						num *= 25.4;
 					}
@@ -1373,7 +1373,7 @@ namespace Mirilix.ZenroRel
 			// Rotation values 1 and 3 are quarter turns. Width and height are swapped and the name
 			// cleared, so matching uses size alone. For example, 215.9 x 279.4 at 90 degrees
 			// matches the 279.4 x 215.9 landscape media.
-			if(rotateVal == 1 || rotateVal == 3)
+			if(rotateVal == (int)AcPlotRotation.ac90degrees || rotateVal == (int)AcPlotRotation.ac270degrees)
 			{ 
 				Set(CANONICAL_MEDIA_NAME, "");
 				double temp = curPaperWidth;
