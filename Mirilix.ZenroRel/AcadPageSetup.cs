@@ -66,7 +66,7 @@ namespace Mirilix.ZenroRel
 		private static ArrayList g_oMediaList = null;
 		private RegistryKey m_oDefPageSetupRegKey = null;
 		private bool m_bIsProject = false;
-		private bool m_bSystenMedia = false;
+		private bool m_bMediaAvailable = false;
 
 		private System.Collections.Hashtable m_oBeforeSettings = null;
 		private System.Collections.Hashtable m_oAfterSettings = null;
@@ -82,7 +82,7 @@ namespace Mirilix.ZenroRel
 		{
 			m_oDefPageSetupRegKey = null;
 			m_bIsProject = false;
-			m_bSystenMedia = false;
+			m_bMediaAvailable = false;
 		}
 		#endregion
 
@@ -273,7 +273,7 @@ namespace Mirilix.ZenroRel
 		#region Accessors
 		internal bool IsMediaAvailable
 		{
-			get {return m_bSystenMedia;}
+			get {return m_bMediaAvailable;}
 		}
 		#endregion
 
@@ -358,7 +358,7 @@ namespace Mirilix.ZenroRel
 						Set(SCALE_DENOM, "1");
 					}
 					// The match result is kept and exposed through IsMediaAvailable.
-					m_bSystenMedia = ConvertToAvailMedia();
+					m_bMediaAvailable = ConvertToAvailMedia();
 				}
 			}
 			catch(System.Exception e) 
@@ -374,44 +374,44 @@ namespace Mirilix.ZenroRel
 		{
 			try 
 			{	
-				string[] oPltSel = pNativeDoc.GetNativeData("Plots");
+				string[] oPlots = pNativeDoc.GetNativeData("Plots");
 				// Element layout, as written by SaveCustomPageSetup: 1 is the media name, 2 and 3
 				// are width and height, 4 to 26 are the other settings, and 0 and 27 are not read.
 				// Shorter data falls back to the layout's settings.
-				if(oPltSel != null && oPltSel.Length >= 28)
+				if(oPlots != null && oPlots.Length >= 28)
 				{
-					Set(CANONICAL_MEDIA_NAME, oPltSel[1]);
-					Set(PAPER_WIDTH, oPltSel[2]);
-					Set(PAPER_HEIGHT, oPltSel[3]);  
+					Set(CANONICAL_MEDIA_NAME, oPlots[1]);
+					Set(PAPER_WIDTH, oPlots[2]);
+					Set(PAPER_HEIGHT, oPlots[3]);  
 					// A zero width or height rejects the stored data before the remaining fields
 					// are read.
 					if (GetDouble(PAPER_WIDTH) == 0 || GetDouble(PAPER_HEIGHT) == 0)
 					{
 						return false;
 					}
-					Set(PLOT_ROTATION, oPltSel[4]);
-					Set(PLOT_TYPE, oPltSel[5]);
-					Set(CENTER_PLOT, oPltSel[6]);
-					Set(PLOT_ORIGIN_X, oPltSel[7]);
-					Set(PLOT_ORIGIN_Y, oPltSel[8]);
-					Set(USE_STANDARD_SCALE, oPltSel[9]);
-					Set(STANDARD_SCALE, oPltSel[10]);
-					Set(SCALE_NUMER, oPltSel[11]);
-					Set(SCALE_DENOM, oPltSel[12]);
-					Set(PAPER_UNITS, oPltSel[13]);
-					Set(PLOT_WITH_PLOTSTYLES, oPltSel[14]);
-					Set(STYLE_SHEET, oPltSel[15]);                                    
-					Set(SHOW_PLOT_STYLE, oPltSel[16]);
-					Set(PLOT_HIDDEN, oPltSel[17]);
-					Set(PLOT_VIEWPORTS_FIRST, oPltSel[18]);
-					Set(PLOT_WITH_LINE_WEIGHTS, oPltSel[19]);
-					Set(SCALE_LINE_WEIGHTS, oPltSel[20]);
-					Set(PLOT_VIEWPORT_BORDERS, oPltSel[21]);
-					Set(WIN_LOWER_LEFT_X, oPltSel[22]);
-					Set(WIN_LOWER_LEFT_Y, oPltSel[23]);
-					Set(WIN_UPPER_RIGHT_X, oPltSel[24]);
-					Set(WIN_UPPER_RIGHT_Y, oPltSel[25]);
-					Set(VIEW_TO_PLOT, oPltSel[26]);
+					Set(PLOT_ROTATION, oPlots[4]);
+					Set(PLOT_TYPE, oPlots[5]);
+					Set(CENTER_PLOT, oPlots[6]);
+					Set(PLOT_ORIGIN_X, oPlots[7]);
+					Set(PLOT_ORIGIN_Y, oPlots[8]);
+					Set(USE_STANDARD_SCALE, oPlots[9]);
+					Set(STANDARD_SCALE, oPlots[10]);
+					Set(SCALE_NUMER, oPlots[11]);
+					Set(SCALE_DENOM, oPlots[12]);
+					Set(PAPER_UNITS, oPlots[13]);
+					Set(PLOT_WITH_PLOTSTYLES, oPlots[14]);
+					Set(STYLE_SHEET, oPlots[15]);                                    
+					Set(SHOW_PLOT_STYLE, oPlots[16]);
+					Set(PLOT_HIDDEN, oPlots[17]);
+					Set(PLOT_VIEWPORTS_FIRST, oPlots[18]);
+					Set(PLOT_WITH_LINE_WEIGHTS, oPlots[19]);
+					Set(SCALE_LINE_WEIGHTS, oPlots[20]);
+					Set(PLOT_VIEWPORT_BORDERS, oPlots[21]);
+					Set(WIN_LOWER_LEFT_X, oPlots[22]);
+					Set(WIN_LOWER_LEFT_Y, oPlots[23]);
+					Set(WIN_UPPER_RIGHT_X, oPlots[24]);
+					Set(WIN_UPPER_RIGHT_Y, oPlots[25]);
+					Set(VIEW_TO_PLOT, oPlots[26]);
 										
 					InitTempValues();
 					
@@ -423,7 +423,7 @@ namespace Mirilix.ZenroRel
 					{
 						Set(SCALE_DENOM, "1");
 					}
-					m_bSystenMedia = ConvertToAvailMedia();
+					m_bMediaAvailable = ConvertToAvailMedia();
 				}
 				else
 				{
@@ -504,7 +504,7 @@ namespace Mirilix.ZenroRel
 				// This must run before ConvertToAvailMedia, which resets PLOT_ROTATION to 0.
 				InitTempValues();
 
-				m_bSystenMedia = ConvertToAvailMedia();
+				m_bMediaAvailable = ConvertToAvailMedia();
 
 				// The size check runs after conversion, so settings are already filled even when
 				// false is returned.
@@ -578,35 +578,35 @@ namespace Mirilix.ZenroRel
 						
 				// This writes 28 elements so that GetCustomPageSetup's length check of at least 28
 				// passes. Element order must match the reads there.
-				string[] oPltSel = new string[28];
-				oPltSel[0]= "";
-				oPltSel[1]= GetString(CANONICAL_MEDIA_NAME);
-				oPltSel[2]= GetString(PAPER_WIDTH);
-				oPltSel[3]= GetString(PAPER_HEIGHT);
-				oPltSel[4]= GetString(PLOT_ROTATION);
-				oPltSel[5]= GetString(PLOT_TYPE);
-				oPltSel[6]= GetString(CENTER_PLOT);
-				oPltSel[7]= GetString(PLOT_ORIGIN_X);
-				oPltSel[8]= GetString(PLOT_ORIGIN_Y);
-				oPltSel[9]= GetString(USE_STANDARD_SCALE);
-				oPltSel[10]= GetString(STANDARD_SCALE);
-				oPltSel[11]= GetString(SCALE_NUMER);
-				oPltSel[12]= GetString(SCALE_DENOM);
-				oPltSel[13]= GetString(PAPER_UNITS);
-				oPltSel[14]= GetString(PLOT_WITH_PLOTSTYLES);
-				oPltSel[15]= GetString(STYLE_SHEET);                                    
-				oPltSel[16]= GetString(SHOW_PLOT_STYLE);
-				oPltSel[17]= GetString(PLOT_HIDDEN);
-				oPltSel[18]= GetString(PLOT_VIEWPORTS_FIRST);
-				oPltSel[19]= GetString(PLOT_WITH_LINE_WEIGHTS);
-				oPltSel[20]= GetString(SCALE_LINE_WEIGHTS);
-				oPltSel[21]= GetString(PLOT_VIEWPORT_BORDERS);
-				oPltSel[22]= GetString(WIN_LOWER_LEFT_X);
-				oPltSel[23]= GetString(WIN_LOWER_LEFT_Y);
-				oPltSel[24]= GetString(WIN_UPPER_RIGHT_X);
-				oPltSel[25]= GetString(WIN_UPPER_RIGHT_Y);
-				oPltSel[26]= GetString(VIEW_TO_PLOT);
-				pNativeDoc.SetNativeData("Plots", oPltSel);
+				string[] oPlots = new string[28];
+				oPlots[0]= "";
+				oPlots[1]= GetString(CANONICAL_MEDIA_NAME);
+				oPlots[2]= GetString(PAPER_WIDTH);
+				oPlots[3]= GetString(PAPER_HEIGHT);
+				oPlots[4]= GetString(PLOT_ROTATION);
+				oPlots[5]= GetString(PLOT_TYPE);
+				oPlots[6]= GetString(CENTER_PLOT);
+				oPlots[7]= GetString(PLOT_ORIGIN_X);
+				oPlots[8]= GetString(PLOT_ORIGIN_Y);
+				oPlots[9]= GetString(USE_STANDARD_SCALE);
+				oPlots[10]= GetString(STANDARD_SCALE);
+				oPlots[11]= GetString(SCALE_NUMER);
+				oPlots[12]= GetString(SCALE_DENOM);
+				oPlots[13]= GetString(PAPER_UNITS);
+				oPlots[14]= GetString(PLOT_WITH_PLOTSTYLES);
+				oPlots[15]= GetString(STYLE_SHEET);                                    
+				oPlots[16]= GetString(SHOW_PLOT_STYLE);
+				oPlots[17]= GetString(PLOT_HIDDEN);
+				oPlots[18]= GetString(PLOT_VIEWPORTS_FIRST);
+				oPlots[19]= GetString(PLOT_WITH_LINE_WEIGHTS);
+				oPlots[20]= GetString(SCALE_LINE_WEIGHTS);
+				oPlots[21]= GetString(PLOT_VIEWPORT_BORDERS);
+				oPlots[22]= GetString(WIN_LOWER_LEFT_X);
+				oPlots[23]= GetString(WIN_LOWER_LEFT_Y);
+				oPlots[24]= GetString(WIN_UPPER_RIGHT_X);
+				oPlots[25]= GetString(WIN_UPPER_RIGHT_Y);
+				oPlots[26]= GetString(VIEW_TO_PLOT);
+				pNativeDoc.SetNativeData("Plots", oPlots);
 			}
 			catch(System.Exception e) 
 			{
@@ -678,9 +678,9 @@ namespace Mirilix.ZenroRel
 				System.Text.StringBuilder text = new System.Text.StringBuilder();
 				object before = m_oBeforeSettings[sKey];
 				object after = m_oAfterSettings[sKey];
-				object temp = m_oSavedSettings[sKey];
+				object saved = m_oSavedSettings[sKey];
 				// Each line reads: key = layout before >> settings at call time -> layout after.
-				text.AppendFormat("{0,20} = {1,-12} >> {2,-12} -> {3}", sKey, before==null?"":before, temp==null?"":temp.ToString() , after==null?"":after);
+				text.AppendFormat("{0,20} = {1,-12} >> {2,-12} -> {3}", sKey, before==null?"":before, saved==null?"":saved.ToString() , after==null?"":after);
 				
 				PushbuttonPub.log.Debug(null,text.ToString());
 			}
@@ -773,7 +773,7 @@ namespace Mirilix.ZenroRel
 
 				// The device must be set before the media name, because the canonical names
 				// available depend on the device.
-				if(!SetPaperSize(layout, version))
+				if(!SetLayoutPlotterName(layout, version))
 				{
 					return PS_SaveNativePageSetup.NO_PLOTTERS;
 				}
@@ -865,7 +865,7 @@ namespace Mirilix.ZenroRel
 				else
 				{
 					//Custom scale
-					double num = GetDouble(SCALE_NUMER);
+					double numer = GetDouble(SCALE_NUMER);
 					double denom = GetDouble(SCALE_DENOM);
 
 					// PAPER_UNITS compares here as 0 for inches and 1 for millimetres. The
@@ -873,27 +873,27 @@ namespace Mirilix.ZenroRel
 					// example, 1 mm against an inch layout gives 1 / 25.4 = 0.03937.
 					if(layout.PaperUnits == AcPlotPaperUnits.acInches && GetInt(PAPER_UNITS) == (int)AcPlotPaperUnits.acMillimeters)
 					{
-						num /= 25.4;
+						numer /= 25.4;
 					}
 					else if(layout.PaperUnits == AcPlotPaperUnits.acMillimeters && GetInt(PAPER_UNITS) == (int)AcPlotPaperUnits.acInches)
 					{				
-						num *= 25.4;
+						numer *= 25.4;
 					}
 
 					// Zero checks follow the conversion so the layout never gets a zero ratio.
-					if(num == 0)
+					if(numer == 0)
 					{
-						num = 1;
+						numer = 1;
 					}
 					if(denom == 0)
 					{
 						denom = 1;
 					}
 					layout.UseStandardScale = false;
-					layout.SetCustomScale(num, denom);
+					layout.SetCustomScale(numer, denom);
 					// The converted values are written back, so the settings now hold the
 					// numerator in the layout's units.
-					Set(SCALE_NUMER, num);
+					Set(SCALE_NUMER, numer);
 					Set(SCALE_DENOM, denom);
 				}
 
@@ -1166,12 +1166,12 @@ namespace Mirilix.ZenroRel
 						oldActiveConfig = modelLayout.ConfigName;
 						oldMediaName = modelLayout.CanonicalMediaName;
 
-						// CONFIG_NAME is set here because SetPaperSize reads it to choose the
-						// device for the model layout.
+						// CONFIG_NAME is set here because SetLayoutPlotterName reads it to choose
+						// the device for the model layout.
 						Set(CONFIG_NAME, pNativeDoc.AcPlugin.GetMirilixPrinter());
 						
 						// Without the device the hard-coded list below is used.
-						if(!SetPaperSize(modelLayout, pNativeDoc.AcPlugin.GetAutocadVersion()))
+						if(!SetLayoutPlotterName(modelLayout, pNativeDoc.AcPlugin.GetAutocadVersion()))
 						{
 							throw new InvalidOperationException("Could not set the printer on the model layout");
 						}
@@ -1511,7 +1511,7 @@ namespace Mirilix.ZenroRel
 			return true;
 		}
 
-		private bool SetPaperSize(AcadLayout curActiveLayout, double version)
+		private bool SetLayoutPlotterName(AcadLayout curActiveLayout, double version)
 		{
 			string configName = null;
 			try
@@ -1589,10 +1589,10 @@ namespace Mirilix.ZenroRel
 		{
 			try 
 			{	
-				string [] avail_wix_sizes = (string[])curActiveLayout.GetCanonicalMediaNames();
+				string [] availMediaNames = (string[])curActiveLayout.GetCanonicalMediaNames();
 				bool bFoundSize = false;
 
-				foreach (string canonicalName in avail_wix_sizes)
+				foreach (string canonicalName in availMediaNames)
 				{
 					// Mono's registry hands the cached media names back in lower case.
 					if (String.Compare(canonicalName, sCanonicalMediaName, true) == 0)
