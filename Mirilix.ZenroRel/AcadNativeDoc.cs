@@ -85,9 +85,9 @@ namespace Mirilix.ZenroRel {
 				bool bClosed;
 
 				/// <summary>
-				/// Inilizied flag to mark the Doc has had its attributes setup.
+				/// Initialized flag to mark the Doc has had its attributes setup.
 				/// </summary>
-				bool Inilized = false;
+				bool Initialized = false;
 
 				/// <summary>
 				/// A global transformation scale to render points from the World datum
@@ -138,7 +138,7 @@ namespace Mirilix.ZenroRel {
 				public AcadNativeDoc (APlugin pPlugin) : base (pPlugin) {
 					pbPub.log.Debug("ZenroRel.AcadNativeDoc.AcadNativeDoc()", null);	
 
-					Inilized = false;
+					Initialized = false;
 					
 						BbPlugin = (AcadPlugin)pPlugin;
 						
@@ -180,7 +180,7 @@ namespace Mirilix.ZenroRel {
 								
 								m_oPageSetup.Initialize(this);
 
-								Inilized = true;
+								Initialized = true;
 								return true;
 						}
 						catch (Exception Er) {
@@ -225,11 +225,11 @@ namespace Mirilix.ZenroRel {
 
 								// Initialize runs only on the first open; the open succeeds
 								// only if a document came back and is initialised.
-								if (Inilized==false && openedDoc!=null) {
+								if (Initialized==false && openedDoc!=null) {
 										success = Initialize(openedDoc);
 								}
 								bClosed = false;
-								success = (openedDoc!=null && Inilized);
+								success = (openedDoc!=null && Initialized);
 						}
 						catch(Exception Err) {
 								pbPub.log.Err(null, "Exception Opening AutoCad drawing!", Err);
