@@ -443,16 +443,16 @@ namespace Mirilix.ZenroRel {
 										pbPub.log.Log(null, "Temp File Name : "+ FileName );
 
 										try {
-												bool Plot = false;
+												bool Plotted = false;
 												AcadPlot plotter = DocObject.Plot;
 
 												plotter.QuietErrorMode = true;
-												Plot = plotter.PlotToFile(FileName ,null);
+												Plotted = plotter.PlotToFile(FileName ,null);
 												// The regen runs before the plot result is checked,
 												// so it happens even when the plot failed.
 												AcLayout.Database.Regen(AcRegenType.acAllViewports);
 
-												if (!(Plot)) {
+												if (!(Plotted)) {
 														return success = AddToPubDocResultEnu.pbRuntimeError;
 												}
 										
@@ -905,7 +905,6 @@ namespace Mirilix.ZenroRel {
 						pY1 = 0;
 						pY2 = 0;
 					try {
-						object WCSReturnPoint = Missing.Value; 
 
 						double[] Point1 = new double[3];
 						double[] Point2 = new double[3];

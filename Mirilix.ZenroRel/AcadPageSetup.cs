@@ -814,10 +814,9 @@ namespace Mirilix.ZenroRel
 				if(GetInt(PLOT_TYPE) == (int)AcPlotType.acView)
 				{
 					ArrayList oArViews = (ArrayList)Get(VIEWS);
-					bool bFound = false;
 					// The view must be among the names collected at initialization. Otherwise the
 					// layout is left unchanged and -7 is returned.
-					bFound = oArViews.Contains(GetString(VIEW_TO_PLOT));
+					bool bFound = oArViews.Contains(GetString(VIEW_TO_PLOT));
 					if(bFound)
 					{
 						try
