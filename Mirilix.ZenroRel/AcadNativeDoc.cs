@@ -1164,10 +1164,10 @@ namespace Mirilix.ZenroRel {
 										UCSExtents[1] = TempUCS[1];
 										UCSExtents[2] = 0;
 
-										double[] WCSExtents = (double[])DocObject.Utility.TranslateCoordinates(
+										double[] DCSExtents = (double[])DocObject.Utility.TranslateCoordinates(
 																UCSExtents, AcCoordinateSystem.acWorld, AcCoordinateSystem.acDisplayDCS, 0, null);
-										GlobalXOffset = GlobalXOffset - (WCSExtents[0]* GlobalScale);
-										GlobalYOffset = GlobalYOffset - (WCSExtents[1]* GlobalScale);	
+										GlobalXOffset = GlobalXOffset - (DCSExtents[0]* GlobalScale);
+										GlobalYOffset = GlobalYOffset - (DCSExtents[1]* GlobalScale);	
 								}
 								else if (Current.PlotType == AcPlotType.acView) {
 										// We need to get the center point of the view in UCS and then map
@@ -1190,13 +1190,13 @@ namespace Mirilix.ZenroRel {
 										// The lower-left corner is translated into display DCS,
 										// as for the other plot types. The upper-right corner is
 										// computed but never used for the offset.
-										double[] WCSLowerLeft = (double[])DocObject.Utility.TranslateCoordinates(
+										double[] DCSLowerLeft = (double[])DocObject.Utility.TranslateCoordinates(
 																UCSLowerLeft, AcCoordinateSystem.acWorld, AcCoordinateSystem.acDisplayDCS, 0, null);
-										double[] WCSUpperRight = (double[])DocObject.Utility.TranslateCoordinates(
+										double[] DCSUpperRight = (double[])DocObject.Utility.TranslateCoordinates(
 																UCSUpperRight, AcCoordinateSystem.acWorld, AcCoordinateSystem.acDisplayDCS, 0, null);
 
-										GlobalXOffset = GlobalXOffset - (WCSLowerLeft[0]* GlobalScale);
-										GlobalYOffset = GlobalYOffset - (WCSLowerLeft[1]* GlobalScale);
+										GlobalXOffset = GlobalXOffset - (DCSLowerLeft[0]* GlobalScale);
+										GlobalYOffset = GlobalYOffset - (DCSLowerLeft[1]* GlobalScale);
 								}
 
 							
