@@ -48,7 +48,7 @@ namespace Mirilix.SDK
                 ArrayList SubKeyNames = new ArrayList(rk.GetSubKeyNames());
                        
                 Hashtable KeyOrders = new Hashtable();
-                ArrayList OrderNames = new ArrayList();
+                ArrayList OrderKeys = new ArrayList();
 
                 // items with equal order are kept apart by their position
                 int xid =0;
@@ -68,14 +68,14 @@ namespace Mirilix.SDK
                 }
                 rk.Close();
 
-                OrderNames.AddRange(KeyOrders.Keys);
-                OrderNames.Sort();
+                OrderKeys.AddRange(KeyOrders.Keys);
+                OrderKeys.Sort();
 						
-                foreach (int OrderName in OrderNames)
+                foreach (int OrderKey in OrderKeys)
                 {
                     try
                     {
-                        using (RegistryKey rSubKey = (RegistryKey)KeyOrders[OrderName])
+                        using (RegistryKey rSubKey = (RegistryKey)KeyOrders[OrderKey])
                             AddPage((String)rSubKey.GetValue(StringDecoder.Decode("\n;.2")), (String)rSubKey.GetValue(StringDecoder.Decode("\u0014;7?")));
                     }
                     catch (Exception Ex) { PushbuttonPub.log.Err(null, null, Ex); }
